@@ -71,7 +71,6 @@ namespace Helper
             fi.rebate = com.rebate;
             fi.bought = com.bought;
             fi.detail = com.detail;
-            fi.detail = com.name;
             ToDoDataContext db = new ToDoDataContext(ToDoDataContext.DBConnectionString);
             var q = from c in db.ToDoItemsfav
                     where c.title.Contains(fi.title)

@@ -1,9 +1,6 @@
 using System.IO.IsolatedStorage;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 using System.Collections.ObjectModel;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;

@@ -1,0 +1,59 @@
+// Stand-in for the phone's start-screen tiles: the app's own tile always first in ActiveTiles,
+// secondary tiles created and deleted by the app. The host prints what they show.
+using System;
+using System.Collections.Generic;
+
+namespace Microsoft.Phone.Shell
+{
+    public abstract class ShellTileData
+    {
+        public string Title { get; set; }
+    }
+
+    public class StandardTileData : ShellTileData
+    {
+        public Uri BackgroundImage { get; set; }
+        public int Count { get; set; }
+        public string BackTitle { get; set; }
+        public Uri BackBackgroundImage { get; set; }
+        public string BackContent { get; set; }
+    }
+
+    public sealed class ShellTile
+    {
+        static readonly List<ShellTile> tiles = new List<ShellTile> { new ShellTile(new Uri("/", UriKind.Relative), new StandardTileData()) };
+
+        ShellTile(Uri navigationUri, StandardTileData data) { NavigationUri = navigationUri; Data = data; }
+
+        public static IEnumerable<ShellTile> ActiveTiles { get { return tiles.ToArray(); } }
+        public Uri NavigationUri { get; private set; }
+        /// <summary>What the tile shows now, for the host.</summary>
+        public StandardTileData Data { get; private set; }
+
+        /// <summary>Pins a secondary tile; a second tile for the same address is refused, as on the phone.</summary>
+        public static void Create(Uri navigationUri, ShellTileData initialData)
+        {
+            if (tiles.Exists(t => t.NavigationUri.ToString() == navigationUri.ToString()))
+                throw new InvalidOperationException("Tiles can only be created once for each NavigationUri.");
+            tiles.Add(new ShellTile(navigationUri, (StandardTileData)initialData));
+        }
+
+        /// <summary>Sets the fields given; null fields keep what the tile showed.</summary>
+        public void Update(ShellTileData data)
+        {
+            var d = (StandardTileData)data;
+            Data.Title = d.Title ?? Data.Title;
+            Data.BackgroundImage = d.BackgroundImage ?? Data.BackgroundImage;
+            Data.Count = d.Count;
+            Data.BackTitle = d.BackTitle ?? Data.BackTitle;
+            Data.BackBackgroundImage = d.BackBackgroundImage ?? Data.BackBackgroundImage;
+            Data.BackContent = d.BackContent ?? Data.BackContent;
+        }
+
+        public void Delete()
+        {
+            if (tiles[0] == this) throw new InvalidOperationException("The application tile cannot be deleted.");
+            tiles.Remove(this);
+        }
+    }
+}
