@@ -53,7 +53,10 @@ namespace NetDefine
         FOLLOW_TREND = 38,
         DESTORY_TRENDS = 39,
         INNERID_TO_OPEN = 40,
-        
+        /// <summary>
+        /// Lower bound of the list block: types from here up to InnBase are merged with the cache.
+        /// </summary>
+        InnerGenerBase = 999,
 
         //listview data parse
         DIRECT_MESSAGES = 1000,
@@ -77,6 +80,10 @@ namespace NetDefine
         COMMENTS_BYID = 1013,
         COMMENTS_BYID_ORG = 1014,//评论与转发
         MESSAGES_WITH = 1015,
+        /// <summary>
+        /// Lower bound of the inner API (api.weibo.cn): types from here on are sent there.
+        /// </summary>
+        InnBase = 1999,
         /// <summary>
         /// Kept apart from the 1000 list block at 2000.
         /// </summary>

@@ -1061,7 +1061,7 @@ namespace TalbeVo
             RestRequest rr = new RestRequest();
             rr.DecompressionMethods = Hammock.Silverlight.Compat.DecompressionMethods.GZip;
             rr.Encoding = Encoding.UTF8;
-            rr.UserAgent = WeiboTool.GetUserAgent();
+            rr.UserAgent = TalnenexTool.GetUserAgent();
             StateInfo _state = null;
 
 
@@ -2525,7 +2525,7 @@ namespace TalbeVo
                     CondErrCallback("userID is null.");
                     return false;
                 }
-                string md5Value = MD5Core.GetHashString(userID + ServiceData.MD5Key);
+                string md5Value = MD5.GetMd5String(userID + ServiceData.MD5Key);
                 char[] sFactor = new char[8];
                 sFactor[0] = md5Value[1];
                 sFactor[1] = md5Value[5];

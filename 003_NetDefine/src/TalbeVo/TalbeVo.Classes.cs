@@ -16,27 +16,6 @@ using Hammock.Authentication.OAuth;
 namespace TalbeVo
 {
     /// <summary>
-    /// Paging state for a request; sinceId and Id start empty rather than null, count at zero.
-    /// </summary>
-    public class StateInfo //记录状态
-    {
-        public bool ifMore;
-        public string sinceId = "";
-
-        public string Id = "";
-        public int count;
-        public bool atFirst;
-        public NetDefine.DataType dataType;
-        public StateInfo()
-        {
-            ifMore = false;
-            count = 0;
-            sinceId = "";
-        }
-    }
-
-
-    /// <summary>
     /// Every string field starts empty instead of null, while _stream starts null.
     /// </summary>
     public class otherCallbackResponse //实现自定义扩展返回值

@@ -4,6 +4,7 @@ using System.IO.IsolatedStorage;
 using System.Windows.Media.Imaging;
 using Microsoft.Phone.Info;
 using JalvabexBase;
+using SinaBase;
 
 
 namespace TalbeVo
