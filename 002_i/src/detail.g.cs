@@ -4,9 +4,6 @@ namespace i团购 {
     using System;
     using System.Windows;
     using System.Windows.Controls;
-    using System.Windows.Controls.Primitives;
-    using System.Windows.Ink;
-    using System.Windows.Media.Animation;
     
     
     public partial class detail : Microsoft.Phone.Controls.PhoneApplicationPage {

@@ -90,3 +90,11 @@ namespace System.Windows.Media.Imaging
         }
     }
 }
+
+namespace System.Windows.Media
+{
+    public static class VisualTreeHelper
+    {
+        public static DependencyObject GetParent(DependencyObject reference) { return (reference as FrameworkElement)?.Parent; }
+    }
+}

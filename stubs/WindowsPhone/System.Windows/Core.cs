@@ -2,6 +2,8 @@
 // thread's dispatcher. Nothing is drawn; elements only hold what the app sets on them.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Threading;
 
@@ -43,7 +45,27 @@ namespace System.Windows
         public object DataContext
         {
             get { return dataContext ?? (Parent == null ? null : Parent.DataContext); }
-            set { dataContext = value; OnDataContextChanged(); }
+            set
+            {
+                dataContext = value; OnDataContextChanged();
+                foreach (var f in new[] { this }.Concat(Descendants())) f.ApplyBindings();
+            }
+        }
+        readonly List<KeyValuePair<PropertyInfo, string>> bindings = new List<KeyValuePair<PropertyInfo, string>>();
+        /// <summary>{Binding path} from XAML: the property takes the DataContext's value at path (the DataContext itself for none).</summary>
+        internal void Bind(PropertyInfo property, string path) { bindings.Add(new KeyValuePair<PropertyInfo, string>(property, path)); }
+        void ApplyBindings()
+        {
+            foreach (var b in bindings)
+                try
+                {
+                    var dc = DataContext;
+                    var v = dc == null || b.Value == "" ? dc : dc.GetType().GetProperty(b.Value)?.GetValue(dc);
+                    if (b.Key.PropertyType == typeof(string)) v = v?.ToString();
+                    else if (v is string s && b.Key.PropertyType == typeof(Media.ImageSource)) v = new Media.Imaging.BitmapImage(new Uri(s, UriKind.RelativeOrAbsolute));
+                    b.Key.SetValue(this, v);
+                }
+                catch { }
         }
         protected virtual void OnDataContextChanged() { }
         public event RoutedEventHandler Loaded;
