@@ -86,7 +86,8 @@ namespace Hammock
                 Authenticator = Authenticator(request.Credentials ?? Credentials),
                 UserAgent = request.UserAgent,
                 Encoding = request.Encoding ?? Encoding.UTF8,
-                AutomaticDecompression = (System.Net.DecompressionMethods)(int)request.DecompressionMethods
+                AutomaticDecompression = (System.Net.DecompressionMethods)(int)request.DecompressionMethods,
+                CalculateResponseStatus = r => ResponseStatus.Completed
             };
             using (RestSharp.RestClient client = new RestSharp.RestClient(options))
             {
