@@ -51,13 +51,18 @@ namespace Tests
             }
         }
 
-        /// <summary>The app's settings file, as the next start will read it.</summary>
-        public void EditSettings(Action<XElement> edit)
+        /// <summary>A file in the app's isolated store.</summary>
+        public string StoreFile(string name)
         {
-            var file = Directory.GetFiles(data, "__ApplicationSettings", SearchOption.AllDirectories).Single();
-            var settings = XElement.Load(file);
-            edit(settings);
-            settings.Save(file);
+            return Path.Combine(Directory.GetDirectories(data, "AppFiles", SearchOption.AllDirectories).Single(), name);
+        }
+
+        /// <summary>Changes an XML file of the app's store (settings, database) before the next start reads it.</summary>
+        public void Edit(string name, Action<XElement> edit)
+        {
+            var x = XElement.Load(StoreFile(name));
+            edit(x);
+            x.Save(StoreFile(name));
         }
 
         public void Dispose()

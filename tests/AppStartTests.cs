@@ -68,7 +68,7 @@ namespace Tests
             var s = phone.Restart();
             Assert.Contains("tile /: i团购-上海 | 5 | i团购-上海 | 5条团购", s);
             Assert.Contains("text EmptyFavTitleBlock: 暂无收藏", phone.Do("pivot 收藏"));
-            phone.EditSettings(x => x.Elements("Setting").Single(e => (string)e.Attribute("Key") == "today").Value = "yesterday");
+            phone.Edit("__ApplicationSettings", x => x.Elements("Setting").Single(e => (string)e.Attribute("Key") == "today").Value = "yesterday");
             s = phone.Restart();
             Assert.Contains("appbar: 上海 |", s);
             Assert.Contains("tile /: i团购-上海 | 0 | i团购-上海 | 查看团购", s);

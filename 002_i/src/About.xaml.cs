@@ -1,13 +1,9 @@
 using System;
 using System.Windows;
-using System.Windows.Browser;
 using System.Linq;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Media;
-using System.Windows.Media.Animation;
 using System.Windows.Navigation;
-using System.Windows.Shapes;
 using Microsoft.Phone.Controls;
 using System.Net.NetworkInformation;
 using System.IO;
@@ -198,7 +194,7 @@ namespace i团购
             {
 
                 // Live tiles can only read local images from under \Shared\ShellContent.
-                string tuanImgPath = "\\Shared\\ShellContent\\Tiles";
+                string tuanImgPath = "Shared/ShellContent/Tiles";
                 if (m_storageFile.DirectoryExists(tuanImgPath))
                 {
 
@@ -219,7 +215,7 @@ namespace i团购
                         );
                         if (tile == null)
                         {
-                            m_storageFile.DeleteFile(tuanImgPath + @"\" + file);
+                            m_storageFile.DeleteFile(tuanImgPath + "/" + file);
 
                         }
                     }
@@ -234,7 +230,7 @@ namespace i团购
 
         private void Button_Click_1(object sender, RoutedEventArgs e)
         {
-            NavigationService.Navigate(new Uri("/MasinPage.xaml", UriKind.Relative));
+            NavigationService.Navigate(new Uri("/MainPage.xaml", UriKind.Relative));
         }
     }
 

@@ -1,7 +1,7 @@
 // Stand-in for the phone: points the phone's network at a proxy (stubs/Web), makes this thread the UI
 // thread, starts the app (Launching, then /MainPage.xaml) and reads one command a line from stdin. After
 // each command it runs the UI thread until the app is idle and prints the screen, ended by a line "---".
-// Commands: tap TEXT (button, list item, app bar button or menu item), select LIST N, pivot HEADER,
+// Commands: tap TEXT (button, list item by its start, app bar button or menu item), select LIST N, pivot HEADER,
 // type TEXTBOX TEXT, back, tile N (open the Nth pinned tile, 0 = the app's own), deactivate, activate,
 // wait [SECONDS], quit. A message box with OK and Cancel is printed as a screen and answered by the next
 // line: ok, or anything else for Cancel; an OK-only message box is shown and answered OK at once.
@@ -19,6 +19,12 @@ using System.Windows.Threading;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
 
+/// <summary>The phone's HTTP reads whole responses before handing them on, so a WebClient's result stream has a Length.</summary>
+class BufferedHttp : IWebRequestCreate
+{
+    public WebRequest Create(Uri uri) { var r = WebRequest.CreateHttp(uri); r.AllowReadStreamBuffering = true; return r; }
+}
+
 static class PhoneHost
 {
     static i团购.App app;
@@ -27,6 +33,7 @@ static class PhoneHost
     {
         var proxy = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("PHONE_PROXY");
         if (!string.IsNullOrEmpty(proxy)) HttpClient.DefaultProxy = WebRequest.DefaultWebProxy = new WebProxy(proxy);
+        WebRequest.RegisterPrefix("http://", new BufferedHttp());
         Console.OutputEncoding = Console.InputEncoding = new UTF8Encoding(false);
         Dispatcher.UI.Attach();
         PhoneScreen.Ask = Ask;
@@ -37,7 +44,8 @@ static class PhoneHost
         {
             var cmd = line.Trim().Split(new[] { ' ' }, 2);
             var arg = cmd.Length > 1 ? cmd[1].Trim() : "";
-            Run(() => Do(cmd[0], arg));
+            var action = Command(cmd[0], arg);
+            if (action == null) Console.WriteLine("nothing to do: " + line); else Run(action);
             Print();
         }
     }
@@ -52,35 +60,40 @@ static class PhoneHost
         });
     }
 
-    static void Do(string cmd, string arg)
+    /// <summary>What the command does in the app, or null when it names nothing on the screen.</summary>
+    static Action Command(string cmd, string arg)
     {
         var frame = app.RootFrame;
         switch (cmd)
         {
-            case "tap": Tap(arg); break;
+            case "tap": return Tap(arg);
             case "select":
                 var a = arg.Split(' ');
-                Visible(Page()).OfType<Selector>().First(l => l.Name == a[0]).SelectedIndex = int.Parse(a[1]);
-                break;
+                var list = Visible(Page()).OfType<Selector>().FirstOrDefault(l => l.Name == a[0]);
+                return list == null ? null : () => list.SelectedIndex = int.Parse(a[1]);
             case "pivot":
-                var pivot = Visible(Page()).OfType<Pivot>().First();
-                pivot.SelectedIndex = pivot.Items.IndexOf(pivot.Items.Cast<PivotItem>().First(i => Equals(i.Header, arg)));
-                break;
-            case "type": var t = arg.Split(new[] { ' ' }, 2); ((TextBox)Page().FindName(t[0])).Text = t.Length > 1 ? t[1] : ""; break;
-            case "back": if (!frame.PressBack()) { Pump(); Close(); } break;
+                var pivot = Visible(Page()).OfType<Pivot>().FirstOrDefault();
+                var item = pivot?.Items.Cast<PivotItem>().FirstOrDefault(i => Equals(i.Header, arg));
+                return item == null ? null : () => pivot.SelectedIndex = pivot.Items.IndexOf(item);
+            case "type":
+                var t = arg.Split(new[] { ' ' }, 2);
+                var box = Page()?.FindName(t[0]) as TextBox;
+                return box == null ? null : () => box.Text = t.Length > 1 ? t[1] : "";
+            case "back": return () => { if (!frame.PressBack()) { Pump(); Close(); } };
             case "tile":
-                var tile = ShellTile.ActiveTiles.ElementAt(int.Parse(arg));
-                Pump();
-                Start(tile.NavigationUri.OriginalString == "/" ? new Uri("/MainPage.xaml", UriKind.Relative) : tile.NavigationUri);
-                return;
-            case "deactivate": frame.Deactivate(); break;
-            case "activate": frame.Activate(); break;
+                int n;
+                var tile = int.TryParse(arg, out n) ? ShellTile.ActiveTiles.ElementAtOrDefault(n) : null;
+                return tile == null ? null : () => Start(tile.NavigationUri.OriginalString == "/" ? new Uri("/MainPage.xaml", UriKind.Relative) : tile.NavigationUri);
+            case "deactivate": return frame.Deactivate;
+            case "activate": return frame.Activate;
             case "wait":
-                var end = DateTime.UtcNow.AddSeconds(arg == "" ? 0 : double.Parse(arg));
-                do { Pump(); Thread.Sleep(50); } while (DateTime.UtcNow < end);
-                break;
-            case "quit": Close(); break;
-            default: Console.WriteLine("unknown command: " + cmd); break;
+                return () =>
+                {
+                    var end = DateTime.UtcNow.AddSeconds(arg == "" ? 0 : double.Parse(arg));
+                    do { Pump(); Thread.Sleep(50); } while (DateTime.UtcNow < end);
+                };
+            case "quit": return Close;
+            default: return null;
         }
     }
 
@@ -90,25 +103,27 @@ static class PhoneHost
         End("app closed");
     }
 
-    static void Tap(string text)
+    static Action Tap(string text)
     {
         foreach (var e in Visible(Page()))
         {
-            if (e is ButtonBase b && Equals(b.Content, text)) { b.RaiseClick(); return; }
+            if (e is ButtonBase b && Equals(b.Content, text)) return b.RaiseClick;
             if (e is Selector l && !(l is Pivot))
             {
-                var i = l.Items.Select(x => ItemText(l.ItemTemplate, x)).ToList().IndexOf(text);
-                if (i >= 0) { l.SelectedIndex = i; return; }
+                var i = l.Items.Select(x => ItemText(l.ItemTemplate, x)).ToList().FindIndex(x => x.StartsWith(text));
+                if (i >= 0) return () => l.SelectedIndex = i;
+                var inRow = l.ItemTemplate == null ? null : l.Items.SelectMany(x => Row(l.ItemTemplate, x).Descendants()).OfType<ButtonBase>().FirstOrDefault(x => Equals(x.Content, text));
+                if (inRow != null) return inRow.RaiseClick;
             }
             if (e is LongListSelector ll)
             {
                 var item = ll.ItemsSource.Cast<IEnumerable<object>>().SelectMany(g => g).FirstOrDefault(x => ItemText(ll.ItemTemplate, x) == text);
-                if (item != null) { ll.SelectedItem = item; return; }
+                if (item != null) return () => ll.SelectedItem = item;
             }
         }
         var bar = Page()?.ApplicationBar;
         var m = bar == null ? null : bar.Buttons.Cast<ApplicationBarMenuItem>().Concat(bar.MenuItems.Cast<ApplicationBarMenuItem>()).FirstOrDefault(x => x.Text == text);
-        if (m == null) Console.WriteLine("nothing to tap: " + text); else m.RaiseClick();
+        return m == null ? null : m.RaiseClick;
     }
 
     static PhoneApplicationPage Page() { return app.RootFrame.Content as PhoneApplicationPage; }
@@ -123,11 +138,17 @@ static class PhoneHost
             foreach (var d in Visible(c)) yield return d;
     }
 
+    static FrameworkElement Row(DataTemplate template, object item)
+    {
+        var e = (FrameworkElement)template.LoadContent();
+        e.DataContext = item;
+        return e;
+    }
+
     static string ItemText(DataTemplate template, object item)
     {
         if (template == null) return item.ToString();
-        var e = (FrameworkElement)template.LoadContent();
-        e.DataContext = item;
+        var e = Row(template, item);
         return string.Join(" ", new[] { e }.Concat(e.Descendants()).OfType<TextBlock>().Select(t => t.Text).Where(t => !string.IsNullOrEmpty(t)));
     }
 

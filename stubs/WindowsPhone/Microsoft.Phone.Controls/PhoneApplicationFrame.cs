@@ -52,7 +52,7 @@ namespace Microsoft.Phone.Controls
                 if (xaml == null) error = new InvalidOperationException("No XAML was found at the location '" + parts[0] + "'.");
                 else
                     try { page = (PhoneApplicationPage)Activator.CreateInstance(asm.GetType((string)xaml.Attribute(XName.Get("Class", "http://schemas.microsoft.com/winfx/2006/xaml")), true)); }
-                    catch (TargetInvocationException t) { error = t.InnerException; }
+                    catch (Exception t) { error = t is TargetInvocationException ? t.InnerException : t; }
                 if (error != null)
                 {
                     var failed = new NavigationFailedEventArgs(uri, error);
