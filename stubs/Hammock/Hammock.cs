@@ -61,7 +61,11 @@ namespace Hammock
         public IWebCredentials Credentials { get; set; }
         public bool HasElevatedPermissions { get; set; }
 
-        /// <summary>Sends the request on a worker thread and calls back there with the response.</summary>
+        /// <summary>
+        /// Sends the request on a worker thread and calls back there with the response. The caller's
+        /// SynchronizationContext is told of the request (OperationStarted/Completed) and is current
+        /// during the callback, so requests the callback starts are counted too until the last ends.
+        /// </summary>
         public void BeginRequest(RestRequest request, RestCallback callback)
         {
             SynchronizationContext context = SynchronizationContext.Current;
@@ -72,8 +76,13 @@ namespace Hammock
                 RestResponse response;
                 try { response = await Send(request, token); }
                 catch (Exception ex) { response = new RestResponse { Content = "", ContentStream = new MemoryStream(), UnKnowException = ex }; }
+                SynchronizationContext.SetSynchronizationContext(context);
                 try { callback(request, response, null); }
-                finally { if (context != null) context.OperationCompleted(); }
+                finally
+                {
+                    SynchronizationContext.SetSynchronizationContext(null);
+                    if (context != null) context.OperationCompleted();
+                }
             });
         }
 
