@@ -1,10 +1,11 @@
 // Stand-in for the phone: points the phone's network at a proxy (stubs/Web), makes this thread the UI
 // thread, starts the app (Launching, then /MainPage.xaml) and reads one command a line from stdin. After
 // each command it runs the UI thread until the app is idle and prints the screen, ended by a line "---".
-// Commands: tap TEXT (button, list item by its start, app bar button or menu item), select LIST N, pivot HEADER,
-// type TEXTBOX TEXT, back, tile N (open the Nth pinned tile, 0 = the app's own), deactivate, activate,
-// wait [SECONDS], quit. A message box with OK and Cancel is printed as a screen and answered by the next
-// line: ok, or anything else for Cancel; an OK-only message box is shown and answered OK at once.
+// Commands: tap TEXT (button, list item by its start, a button in a list row, app bar button or menu item),
+// select LIST N, pivot HEADER, type TEXTBOX TEXT, back, tile N (open the Nth pinned tile, 0 = the app's
+// own), deactivate, activate, wait [SECONDS] (time passes: queued background transfers run, one each
+// turn), quit. A message box with OK and Cancel is printed as a screen and answered by the next line: ok,
+// or anything else for Cancel; an OK-only message box is shown and answered OK at once.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -90,7 +91,7 @@ static class PhoneHost
                 return () =>
                 {
                     var end = DateTime.UtcNow.AddSeconds(arg == "" ? 0 : double.Parse(arg));
-                    do { Pump(); Thread.Sleep(50); } while (DateTime.UtcNow < end);
+                    do { Microsoft.Phone.BackgroundTransfer.BackgroundTransferService.RunNext(); Pump(); Thread.Sleep(50); } while (DateTime.UtcNow < end);
                 };
             case "quit": return Close;
             default: return null;

@@ -1,7 +1,8 @@
 // Stand-in for the phone's background transfer service (Microsoft.Phone.BackgroundTransfer): a queue
-// of at most five requests kept for the app until it removes them; each transfer really downloads
-// over HTTP (through the phone's network setting, HttpClient.DefaultProxy) into its DownloadLocation
-// in isolated storage and raises its status and progress events on the UI thread.
+// of at most five requests kept for the app until it removes them. The phone runs them one at a time,
+// in queue order, as its time passes (the host's wait); each really downloads over HTTP (through the
+// phone's network setting, HttpClient.DefaultProxy) into its DownloadLocation in isolated storage and
+// raises its status and progress events on the UI thread.
 using System;
 using System.Collections.Generic;
 using System.IO.IsolatedStorage;
@@ -30,6 +31,7 @@ namespace Microsoft.Phone.BackgroundTransfer
     public sealed class BackgroundTransferRequest
     {
         internal readonly CancellationTokenSource Cancel = new CancellationTokenSource();
+        internal bool Started;
 
         public BackgroundTransferRequest(Uri requestUri)
         {
@@ -87,6 +89,18 @@ namespace Microsoft.Phone.BackgroundTransfer
                     throw new InvalidOperationException("A request for this address is already queued.");
                 queue.Add(request);
                 request.TransferStatus = TransferStatus.Waiting;
+            }
+        }
+
+        /// <summary>For the host: time passes on the phone, and the first waiting transfer runs.</summary>
+        public static void RunNext()
+        {
+            BackgroundTransferRequest request;
+            lock (queue)
+            {
+                request = queue.FirstOrDefault(r => r.TransferStatus == TransferStatus.Waiting && !r.Started);
+                if (request == null) return;
+                request.Started = true;
             }
             Dispatcher.UI.BeginWork();
             Task.Run(() => Transfer(request));

@@ -1,0 +1,32 @@
+#pragma warning disable 1591
+
+namespace i团购 {
+    using System;
+    using System.Windows;
+    using System.Windows.Controls;
+    
+    
+    public partial class BackDownload : Microsoft.Phone.Controls.PhoneApplicationPage {
+        internal System.Windows.Controls.Grid LayoutRoot;
+        internal System.Windows.Controls.TextBlock EmptyTextBlock;
+        internal System.Windows.Controls.ListBox TransferListBox;
+        private bool _contentLoaded;
+        
+        /// <summary>
+        /// InitializeComponent
+        /// </summary>
+        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void InitializeComponent() {
+            if (_contentLoaded) {
+                return;
+            }
+            _contentLoaded = true;
+            System.Windows.Application.LoadComponent(this, new System.Uri("/i%E5%9B%A2%E8%B4%AD;component/BackDownload.xaml", System.UriKind.Relative));
+            this.LayoutRoot = ((System.Windows.Controls.Grid)(this.FindName("LayoutRoot")));
+            this.EmptyTextBlock = ((System.Windows.Controls.TextBlock)(this.FindName("EmptyTextBlock")));
+            this.TransferListBox = ((System.Windows.Controls.ListBox)(this.FindName("TransferListBox")));
+        }
+    }
+}
+
+#pragma warning restore 1591
