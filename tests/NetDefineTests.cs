@@ -97,8 +97,10 @@ namespace Tests
 
             engine.NetRequest(ServiceType.FRIENDS_TIMELINE, new FriendTimeline { _count = "5" });
             var first = (Statuses)Inside(true);
-            engine.NetRequest(ServiceType.UPLOAD_MESSAGE, new UploadMessage { _status = "第二条" });
+            using (var file = store.CreateFile("TempJPEG.jpg")) file.Write(new byte[] { 1, 2, 3 }, 0, 3);
+            engine.NetRequest(ServiceType.UPLOAD_MESSAGE_PIC, new UploadPic { _messageText = "第二条", _picPath = "TempJPEG.jpg" });
             Inside(true);
+            Assert.Equal(new byte[] { 1, 2, 3 }, Weibo.Statuses.Last().Picture);
             engine.NetRequest(ServiceType.FRIENDS_TIMELINE, new FriendTimeline { _count = "5", _sinceID = first.Status[0].Id });
             var merged = (Statuses)Inside(true);
             Assert.Equal(1, merged.newCount);
