@@ -49,7 +49,6 @@ namespace Microsoft.Phone.BackgroundTransfer
         public TransferStatus TransferStatus { get; internal set; }
         public long StatusCode { get; internal set; }
         public long BytesReceived { get; internal set; }
-        public long TotalBytesToReceive { get; internal set; }
 
         public event EventHandler<BackgroundTransferEventArgs> TransferStatusChanged;
         public event EventHandler<BackgroundTransferEventArgs> TransferProgressChanged;
@@ -140,7 +139,7 @@ namespace Microsoft.Phone.BackgroundTransfer
                         body = await response.Content.ReadAsByteArrayAsync(request.Cancel.Token);
                         status = (long)response.StatusCode;
                     }
-                    // What the server sent is kept whatever its status, as the phone does.
+                    // The body is written whatever the status, so an error answer's text lands in the file too.
                     if (Queued(request))
                         using (var iso = IsolatedStorageFile.GetUserStoreForApplication())
                         using (var file = iso.CreateFile(request.DownloadLocation.OriginalString))
@@ -157,7 +156,7 @@ namespace Microsoft.Phone.BackgroundTransfer
                     request.StatusCode = status;
                     if (body != null)
                     {
-                        request.BytesReceived = request.TotalBytesToReceive = body.Length;
+                        request.BytesReceived = body.Length;
                         request.RaiseProgress();
                     }
                     request.SetStatus(TransferStatus.Completed);
