@@ -68,6 +68,8 @@ namespace Tests
             for (int i = 0; i < 25; i++) s = phone.Do("wait");
             Assert.Equal(new[] { "鞋团", "58团购", "24券", "F团", "珍惜团购" }, Rows(s));
             Assert.Equal(new[] { "58团购", "24券", "F团", "珍惜团购" }, Rows(phone.Do("wait")));
+            for (int i = 0; i < 9; i++) s = phone.Do("wait");
+            Assert.Contains("text EmptyTextBlock: 全部下载已完成", s);
         }
     }
 }

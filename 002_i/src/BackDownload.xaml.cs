@@ -274,8 +274,8 @@ namespace i团购
             else
             {
                 TransferListBox.Visibility = Visibility.Collapsed;
-                EmptyTextBlock.Text = "全部下载已完成";
                 UpdateUI();
+                EmptyTextBlock.Text = "全部下载已完成";
             }
 
 
