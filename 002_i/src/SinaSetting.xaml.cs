@@ -66,7 +66,7 @@ namespace i团购
 
         private void homeButton_Click(object sender, RoutedEventArgs e)
         {
-            this.NavigationService.Navigate(new Uri("MainPage.xaml", UriKind.Relative));
+            this.NavigationService.Navigate(new Uri("/MainPage.xaml", UriKind.Relative));
         }
         string userId;
         string acessToken;
@@ -110,7 +110,7 @@ namespace i团购
             if (e.content.Contains("screen_name"))
             {
                 XElement root = XElement.Parse(e.content);
-                userName = root.Element("screen_name").Value.ToString();
+                userName = root.Element("source").Element("screen_name").Value.ToString();
                     // ApplicationSettings.Add throws on an existing key, so each key is removed
                     // before it is added again.
                     if (userSettings.Contains("userName"))

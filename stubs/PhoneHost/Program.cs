@@ -165,6 +165,7 @@ static class PhoneHost
             if (e is TextBlock t && !string.IsNullOrEmpty(t.Text)) Console.WriteLine("text" + (t.Name == null ? "" : " " + t.Name) + ": " + t.Text);
             else if (e is TextBox tb) Console.WriteLine("textbox " + tb.Name + ": " + tb.Text);
             else if (e is ButtonBase b) Console.WriteLine("button: " + b.Content);
+            else if (e is WebBrowser w) Console.WriteLine("browser: " + w.Source + " " + System.Text.RegularExpressions.Regex.Replace(w.SaveToString(), "<[^>]*>", ""));
             else if (e is Pivot p) Console.WriteLine("pivot: " + string.Join(" | ", p.Items.Cast<PivotItem>().Select(i => i == p.SelectedItem ? "[" + i.Header + "]" : i.Header)));
             else if (e is Selector l)
                 foreach (var x in l.Items) Console.WriteLine("item " + l.Name + ": " + ItemText(l.ItemTemplate, x));

@@ -35,7 +35,7 @@ namespace TalbeVo
         public delegate void NetCallback(NetDefine.ServiceType type, String requestID, string queueID, bool success, object response, bool isHasMore, bool isUserMore);
         public delegate void OtherCallback(NetDefine.ServiceType type, otherCallbackResponse response);
 
-        const string publicApiUrl = "http://api.t.sina.com.cn";
+        internal const string publicApiUrl = "http://api.t.sina.com.cn";
         const string innerApiUrl = "http://api.weibo.cn";
         const string fromForVersion = "10104020";
 
@@ -3461,7 +3461,7 @@ namespace TalbeVo
 
         }
 
-        private static string GetQueryParameter(string input, string parameterName)
+        internal static string GetQueryParameter(string input, string parameterName)
         {
             foreach (string item in input.Split('&'))
             {

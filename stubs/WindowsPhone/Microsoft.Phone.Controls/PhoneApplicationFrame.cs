@@ -28,7 +28,12 @@ namespace Microsoft.Phone.Controls
         public Uri Source { get { return CurrentSource; } set { Navigate(value); } }
         public bool CanGoBack { get { return back.Count > 0; } }
 
-        public bool Navigate(Uri source) { Dispatcher.BeginInvoke(() => Go(source, NavigationMode.New)); return true; }
+        public bool Navigate(Uri source)
+        {
+            if (!source.IsAbsoluteUri && !source.OriginalString.StartsWith("/")) throw new ArgumentException("Navigation is only to addresses that begin with '/'.", "uri");
+            Dispatcher.BeginInvoke(() => Go(source, NavigationMode.New));
+            return true;
+        }
 
         public void GoBack()
         {
@@ -75,14 +80,14 @@ namespace Microsoft.Phone.Controls
                 .Select(p => p.Split(new[] { '=' }, 2)).ToDictionary(p => Uri.UnescapeDataString(p[0]), p => p.Length > 1 ? Uri.UnescapeDataString(p[1]) : ""));
             Navigated?.Invoke(this, e);
             page.NavigatedTo(e);
-            Dispatcher.BeginInvoke(page.RaiseLoaded);
+            Dispatcher.BeginInvoke(() => { page.RaiseLoaded(); foreach (var d in page.Descendants()) d.RaiseLoaded(); });
         }
 
         /// <summary>For the host: the back key. False when the app is left (nothing to go back to).</summary>
         public bool PressBack()
         {
             var e = new CancelEventArgs();
-            (Content as PhoneApplicationPage)?.BackKeyPress(e);
+            (Content as PhoneApplicationPage)?.PressBackKey(e);
             if (e.Cancel) return true;
             if (!CanGoBack) return false;
             GoBack();

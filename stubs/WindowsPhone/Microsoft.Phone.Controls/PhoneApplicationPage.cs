@@ -16,6 +16,7 @@ namespace Microsoft.Phone.Controls
         protected virtual void OnBackKeyPress(CancelEventArgs e) { }
         internal void NavigatedTo(NavigationEventArgs e) { OnNavigatedTo(e); }
         internal void NavigatedFrom(NavigationEventArgs e) { OnNavigatedFrom(e); }
-        internal void BackKeyPress(CancelEventArgs e) { OnBackKeyPress(e); }
+        public event System.EventHandler<CancelEventArgs> BackKeyPress;
+        internal void PressBackKey(CancelEventArgs e) { OnBackKeyPress(e); BackKeyPress?.Invoke(this, e); }
     }
 }

@@ -78,7 +78,8 @@ namespace System.Windows
     /// <summary>
     /// The XAML loader: elements become stand-in objects, x:Name and plain attributes set properties, event
     /// attributes are wired to the root's methods, property elements set or fill properties, {Binding X} is
-    /// applied from the DataContext, and other markup extensions (StaticResource) are ignored.
+    /// applied from the DataContext, and other markup extensions (StaticResource) are ignored. An element
+    /// the stand-in lacks is looked up in the assembly its clr-namespace names (WeiboSdk's OAuthControl).
     /// </summary>
     static class Xaml
     {
@@ -95,7 +96,8 @@ namespace System.Windows
             if (e.Name.LocalName == "DataTemplate") return new DataTemplate(e.Elements().FirstOrDefault(), root);
             var ns = e.Name.NamespaceName;
             var names = ns.StartsWith("clr-namespace:") ? new[] { ns.Substring(14).Split(';')[0] } : new[] { "System.Windows.Controls", "System.Windows" };
-            var type = names.Select(n => typeof(Xaml).Assembly.GetType(n + "." + e.Name.LocalName)).FirstOrDefault(t => t != null);
+            var asm = ns.Contains(";assembly=") ? ", " + ns.Substring(ns.IndexOf(";assembly=") + 10) : null;
+            var type = names.Select(n => typeof(Xaml).Assembly.GetType(n + "." + e.Name.LocalName) ?? (asm == null ? null : Type.GetType(n + "." + e.Name.LocalName + asm))).FirstOrDefault(t => t != null);
             if (type == null) throw new InvalidOperationException("XAML: unknown element " + e.Name);
             var o = Activator.CreateInstance(type);
             Fill(o, e, root);
