@@ -71,6 +71,7 @@ namespace Tests
             phone.Do("tap 拉手网：仅售39.9元");
             Assert.Contains(Tile + " | 0 | 仅39元 原价120 | 拉手网 | isostore:/Shared/ShellContent/Tiles/拉手网：仅售39.9元！价值120元的静.jpg", phone.Do("tap 固定到开始屏幕"));
             Assert.True(File.Exists(phone.StoreFile("Shared/ShellContent/Tiles/拉手网：仅售39.9元！价值120元的静small.jpg")));
+            phone.Restart();
             var s = phone.Do("tile 1");
             Assert.StartsWith("page: /favdetail.xaml?tuanItemTitle=拉手网：仅售39.9元！价值120元的静\n", s);
             Assert.Contains("text price: 39.9\n", s);
