@@ -327,7 +327,7 @@ namespace Helper
                 {
                  try
                     {
-                    ToDoDataContext db = new ToDoDataContext(ToDoDataContext.DBConnectionString);
+                    using ToDoDataContext db = new ToDoDataContext(ToDoDataContext.DBConnectionString);
                     db.ToDoItems.InsertAllOnSubmit(tis);
                     //save the changes
                     db.SubmitChanges();
@@ -368,6 +368,7 @@ namespace Helper
                     });
                 }
                 db.SubmitChanges();
+                db.Dispose();
             if(sitename=="全部")
                 {
                 // The total also refreshes the tile. This is posted to the UI dispatcher because
@@ -469,6 +470,8 @@ namespace Helper
           // WriteableBitmap renders nothing.
           background.Arrange(new Rect(0, 0, 173, 173));
           var wBitmap = new WriteableBitmap(background, null);
+          if (resourceStream != null) resourceStream.Dispose();
+          isoStore.Dispose();
           const string shellContentDirectory = "Shared/ShellContent/Tiles";
           string backgroundPngFilePath = String.Format("{0}/{1}small.jpg", shellContentDirectory, id);
           // Writes a WriteableBitmap object to a JPEG stream in IsoltedStorage.
