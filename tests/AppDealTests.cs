@@ -85,18 +85,38 @@ namespace Tests
         }
 
         [Fact]
-        public void ExceptionInAHandlerShowsTheErrorPage()
+        public void ADealIsPinnedAgainAfterUnpinningAndAShortTitleIsPinnedWhole()
         {
-            // A deal whose title is shorter than the 20 characters the pin takes from it.
+            phone.Do("tap 拉手网：仅售39.9元");
+            phone.Do("tap 固定到开始屏幕");
+            phone.Do("tap 固定到开始屏幕");
+            Assert.Contains(Tile, phone.Do("tap 固定到开始屏幕"));
             phone.Do("quit");
             phone.Edit("ToDo.sdf", x => x.Elements("Table").Single(t => (string)t.Attribute("Name") == "tuanItem").Element("Row").Element("title").Value = "外滩老码头双人套餐");
             phone.Start();
             phone.Do("tap 全部");
             phone.Do("tap 外滩老码头双人套餐");
+            const string Short = "tile /favdetail.xaml?tuanItemTitle=外滩老码头双人套餐: ";
+            Assert.Contains(Short, phone.Do("tap 固定到开始屏幕"));
+            phone.Restart();
+            Assert.StartsWith("page: /favdetail.xaml?tuanItemTitle=外滩老码头双人套餐\n", phone.Do("tile 2"));
+            Assert.DoesNotContain(Short, phone.Do("tap 固定到开始屏幕"));
+            Assert.Contains(Short, phone.Do("tap 固定到开始屏幕"));
+        }
+
+        [Fact]
+        public void ExceptionInAHandlerShowsTheErrorPage()
+        {
+            // A deal whose price is not a number, which the pin reads as one.
+            phone.Do("quit");
+            phone.Edit("ToDo.sdf", x => x.Elements("Table").Single(t => (string)t.Attribute("Name") == "tuanItem").Elements("Row").Single(r => (string)r.Element("title") == Deal).Element("price").Value = "面议");
+            phone.Start();
+            phone.Do("tap 全部");
+            phone.Do("tap " + Deal);
             var s = phone.Do("tap 固定到开始屏幕");
             Assert.StartsWith("page: /ErrorPage.xaml", s);
-            Assert.Contains("text ErrorText: System.ArgumentOutOfRangeException", s);
-            Assert.Contains("shown: e-mail to: feedback@mail.example subject: [i团购]错误反馈 body: System.ArgumentOutOfRangeException", phone.Do("tap 反馈"));
+            Assert.Contains("text ErrorText: System.FormatException", s);
+            Assert.Contains("shown: e-mail to: feedback@mail.example subject: [i团购]错误反馈 body: System.FormatException", phone.Do("tap 反馈"));
             Assert.Contains("app ended", phone.Do("tap 退出"));
         }
     }

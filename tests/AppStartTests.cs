@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Xml.Linq;
 using Xunit;
 
 namespace Tests
@@ -17,6 +18,19 @@ namespace Tests
             Assert.StartsWith("page: /City.xaml", s);
             Assert.Contains("group LongList: 直辖市\nitem LongList: 北京\nitem LongList: 上海\n", s);
             Assert.Contains("group LongList: 湖北省\nitem LongList: 武汉\n", s);
+        }
+
+        [Fact]
+        public void CityPickerShownAgainListsEachCityOnceAndSavesItsKey()
+        {
+            phone.Start();
+            phone.Do("deactivate");
+            var cities = phone.Do("activate").Split('\n').Where(l => l.StartsWith("item LongList: ")).ToList();
+            Assert.Equal(cities.Count, cities.Distinct().Count());
+            Assert.Contains("item LongList: 牡丹江", cities);
+            Assert.StartsWith("page: /MainPage.xaml", phone.Do("tap 天津"));
+            Assert.Equal("tianjin", XElement.Load(phone.StoreFile("__ApplicationSettings")).Elements().Single(e => (string)e.Attribute("Key") == "citystringE").Value);
+            Assert.Contains("shown: message box: 退出", phone.Do("back"));
         }
 
         [Fact]

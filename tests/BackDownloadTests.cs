@@ -54,7 +54,7 @@ namespace Tests
             var s = phone.Do("tap 全部取消");
             Assert.Contains("text EmptyTextBlock: 下载已停止.点开始接着下载未完成任务。", s);
             Assert.Empty(Rows(s));
-            phone.Do("tap 开始");
+            Assert.Equal(new[] { "窝窝团", "G团网", "四月天", "现在团", "聚齐网" }, Rows(phone.Do("tap 开始")));
             phone.Do("back");
             Assert.Equal(new[] { "窝窝团", "G团网", "四月天", "现在团", "聚齐网" }, Rows(phone.Do("tap 后台下载")));
         }

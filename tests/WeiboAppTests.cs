@@ -66,6 +66,19 @@ namespace Tests
         }
 
         [Fact]
+        public void SignInWhoseScreenNameFailsSavesNothingAndSaysSo()
+        {
+            Weibo.UserId = "1000009";
+            try
+            {
+                phone.Do("tap 设置&关于&帮助");
+                Assert.Contains("text sucesstext: 授权失败，请按返回键返回!", phone.Do("tap 微博授权"));
+                Assert.Null(Setting("acessTokenSecret"));
+            }
+            finally { Weibo.UserId = "1000001"; }
+        }
+
+        [Fact]
         public void CancelRemovesTheAccount()
         {
             SignIn();

@@ -47,12 +47,17 @@ namespace i团购
         {
    
             // Saved state means a batch was already in progress: restore the remaining queue and
-            // re-check requests that may have finished while the app was away.
+            // re-check requests that may have finished while the app was away. Requests read back
+            // after the app was closed carry no handlers, so this page attaches its own, once.
             if (PhoneApplicationService.Current.State.ContainsKey("siteList"))
             {
                 App.siteList = PhoneApplicationService.Current.State["siteList"] as List<SiteList>;
                 foreach (var transfer in BackgroundTransferService.Requests)
                 {
+                    transfer.TransferStatusChanged -= new EventHandler<BackgroundTransferEventArgs>(transfer_TransferStatusChanged);
+                    transfer.TransferStatusChanged += new EventHandler<BackgroundTransferEventArgs>(transfer_TransferStatusChanged);
+                    transfer.TransferProgressChanged -= new EventHandler<BackgroundTransferEventArgs>(transfer_TransferProgressChanged);
+                    transfer.TransferProgressChanged += new EventHandler<BackgroundTransferEventArgs>(transfer_TransferProgressChanged);
                     ProcessTransfer(transfer);
                 }
 
@@ -94,6 +99,7 @@ namespace i团购
             if (BackgroundTransferService.Requests.Count() > 0)
             {
                     EmptyTextBlock.Visibility = Visibility.Collapsed;
+                TransferListBox.Visibility = Visibility.Visible;
                 TransferListBox.ItemsSource = BackgroundTransferService.Requests;
 
                 
@@ -113,6 +119,9 @@ namespace i团购
             switch (transfer.TransferStatus)
             {
                 case TransferStatus.Completed:
+                    // Another page that also handles this request may have taken it already.
+                    if (BackgroundTransferService.Find(transfer.RequestId) == null)
+                        break;
                     // If the status code of a completed transfer is 200 or 206, the
                     // transfer was successful
                     if (transfer.StatusCode == 200 || transfer.StatusCode == 206)
@@ -271,7 +280,7 @@ namespace i团购
                 }
 
             }
-            else
+            else if (BackgroundTransferService.Requests.Count() == 0)
             {
                 TransferListBox.Visibility = Visibility.Collapsed;
                 UpdateUI();

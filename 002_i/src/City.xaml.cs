@@ -45,8 +45,9 @@ namespace i团购
         /// </summary>
         private void PhoneApplicationPage_Loaded(object sender, RoutedEventArgs e)
         {
-            // addcitys appends to _pugs and never clears it, so every run of this handler adds
-            // another full copy of the entries.
+            // addcitys appends to _pugs, so the list is emptied first and a second Loaded shows
+            // each city once.
+            _pugs.Clear();
             addcitys();
             // LINQ group-by keeps keys in the order they are first met, and keeps items in their
             // original order inside each group. So section order and city order both follow the
@@ -57,7 +58,8 @@ namespace i团购
                          select new PublicGrouping<string, Pug>(n);
             LongList.ItemsSource = elements;
             // The handler is attached after ItemsSource is set, so binding the data cannot itself
-            // trigger a city switch.
+            // trigger a city switch. It is detached first, so it runs once however often Loaded fires.
+            LongList.SelectionChanged -= new SelectionChangedEventHandler(LongList_SelectionChanged);
             LongList.SelectionChanged += new SelectionChangedEventHandler(LongList_SelectionChanged);
         }
         /// <summary>
@@ -133,7 +135,7 @@ namespace i团购
             // The first key added, 直辖市, becomes the first section in the list.
             _pugs.Add(new Pug() { Name = "北京", EName = "beijing", Birthday = new DateTime(2008, 2, 17), FavoriteToy = "直辖市" });
             _pugs.Add(new Pug() { Name = "上海", EName = "shanghai", Birthday = new DateTime(2008, 2, 17), FavoriteToy = "直辖市" });
-            _pugs.Add(new Pug() { Name = "天津", EName = "tianjing", Birthday = new DateTime(2008, 2, 17), FavoriteToy = "直辖市" });
+            _pugs.Add(new Pug() { Name = "天津", EName = "tianjin", Birthday = new DateTime(2008, 2, 17), FavoriteToy = "直辖市" });
             _pugs.Add(new Pug() { Name = "重庆", EName = "chongqing", Birthday = new DateTime(2008, 2, 17), FavoriteToy = "直辖市" });
             _pugs.Add(new Pug() { Name = "南京", EName = "nanjing", Birthday = new DateTime(2008, 2, 17), FavoriteToy = "江苏省" });
             _pugs.Add(new Pug() { Name = "苏州", EName = "suzhou", Birthday = new DateTime(2008, 2, 17), FavoriteToy = "江苏省" });
@@ -142,7 +144,6 @@ namespace i团购
             _pugs.Add(new Pug() { Name = "镇江", EName = "zhenjiang", Birthday = new DateTime(2008, 2, 17), FavoriteToy = "江苏省" });
             _pugs.Add(new Pug() { Name = "南通", EName = "nantong", Birthday = new DateTime(2008, 2, 17), FavoriteToy = "江苏省" });
             _pugs.Add(new Pug() { Name = "泰州", EName = "taizhou", Birthday = new DateTime(2008, 2, 17), FavoriteToy = "江苏省" });
-            _pugs.Add(new Pug() { Name = "常州", EName = "changzhou", Birthday = new DateTime(2008, 2, 17), FavoriteToy = "江苏省" });
             _pugs.Add(new Pug() { Name = "扬州", EName = "yangzhou", Birthday = new DateTime(2008, 2, 17), FavoriteToy = "江苏省" });
             _pugs.Add(new Pug() { Name = "宿迁", EName = "suqian", Birthday = new DateTime(2008, 2, 17), FavoriteToy = "江苏省" });
             _pugs.Add(new Pug() { Name = "连云港", EName = "lianyungang", Birthday = new DateTime(2008, 2, 17), FavoriteToy = "江苏省" });
@@ -201,7 +202,6 @@ namespace i团购
             _pugs.Add(new Pug() { Name = "通辽", EName = "tongliao", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "内蒙古" });
             _pugs.Add(new Pug() { Name = "乌兰察布", EName = "wulanchabu", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "内蒙古" });
             _pugs.Add(new Pug() { Name = "巴彦淖尔", EName = "bayannaoer", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "内蒙古" });
-            _pugs.Add(new Pug() { Name = "吕梁", EName = "lvliang", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "内蒙古" });
             _pugs.Add(new Pug() { Name = "鄂尔多斯", EName = "eerduosi", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "内蒙古" });
             _pugs.Add(new Pug() { Name = "盘锦", EName = "panjin", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "辽宁省" });
             _pugs.Add(new Pug() { Name = "鞍山", EName = "anshan", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "辽宁省" });
@@ -227,7 +227,7 @@ namespace i团购
             _pugs.Add(new Pug() { Name = "白山", EName = "baishan", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "吉林省" });
             _pugs.Add(new Pug() { Name = "伊春", EName = "yichun", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "黑龙江省" });
             _pugs.Add(new Pug() { Name = "哈尔滨", EName = "haerbin", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "黑龙江省" });
-            _pugs.Add(new Pug() { Name = "吴丹江", EName = "mudanjiang", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "黑龙江省" });
+            _pugs.Add(new Pug() { Name = "牡丹江", EName = "mudanjiang", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "黑龙江省" });
             _pugs.Add(new Pug() { Name = "大庆", EName = "daqing", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "黑龙江省" });
             _pugs.Add(new Pug() { Name = "鸡西", EName = "jixi", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "黑龙江省" });
             _pugs.Add(new Pug() { Name = "鹤岗", EName = "hegang", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "黑龙江省" });
@@ -246,7 +246,7 @@ namespace i团购
             _pugs.Add(new Pug() { Name = "台州", EName = "taizhou", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "浙江省" });
             _pugs.Add(new Pug() { Name = "金华", EName = "jinhua", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "浙江省" });
             _pugs.Add(new Pug() { Name = "舟山", EName = "zhoushan", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "浙江省" });
-            _pugs.Add(new Pug() { Name = "衡州", EName = "hengzhou", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "浙江省" });
+            _pugs.Add(new Pug() { Name = "衢州", EName = "quzhou", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "浙江省" });
             _pugs.Add(new Pug() { Name = "丽水", EName = "lishui", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "浙江省" });
             _pugs.Add(new Pug() { Name = "合肥", EName = "hefei", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "安徽省" });
             _pugs.Add(new Pug() { Name = "芜湖", EName = "wuhu", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "安徽省" });
@@ -263,7 +263,6 @@ namespace i团购
             _pugs.Add(new Pug() { Name = "滁州", EName = "chuzhou", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "安徽省" });
             _pugs.Add(new Pug() { Name = "黄山", EName = "huangshan", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "安徽省" });
             _pugs.Add(new Pug() { Name = "六安", EName = "luan", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "安徽省" });
-            _pugs.Add(new Pug() { Name = "阜阳", EName = "fuyang", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "安徽省" });
             _pugs.Add(new Pug() { Name = "铜陵", EName = "tongling", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "安徽省" });
             _pugs.Add(new Pug() { Name = "厦门", EName = "xiamen", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "福建省" });
             _pugs.Add(new Pug() { Name = "福州", EName = "fuzhou", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "福建省" });
@@ -282,7 +281,7 @@ namespace i团购
             _pugs.Add(new Pug() { Name = "新余", EName = "xinyu", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "江西省" });
             _pugs.Add(new Pug() { Name = "抚州", EName = "fuzhou", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "江西省" });
             _pugs.Add(new Pug() { Name = "宜春", EName = "yichun", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "江西省" });
-            _pugs.Add(new Pug() { Name = "上饶", EName = "shaorao", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "江西省" });
+            _pugs.Add(new Pug() { Name = "上饶", EName = "shangrao", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "江西省" });
             _pugs.Add(new Pug() { Name = "鹰潭", EName = "yingtan", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "江西省" });
             _pugs.Add(new Pug() { Name = "吉安", EName = "jian", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "江西省" });
             _pugs.Add(new Pug() { Name = "济南", EName = "jinan", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "山东省" });
@@ -297,7 +296,6 @@ namespace i团购
             _pugs.Add(new Pug() { Name = "济宁", EName = "jining", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "山东省" });
             _pugs.Add(new Pug() { Name = "烟台", EName = "yantai", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "山东省" });
             _pugs.Add(new Pug() { Name = "菏泽", EName = "heze", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "山东省" });
-            _pugs.Add(new Pug() { Name = "临沂", EName = "linyi", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "山东省" });
             _pugs.Add(new Pug() { Name = "日照", EName = "rizhao", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "山东省" });
             _pugs.Add(new Pug() { Name = "德州", EName = "dezhou", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "山东省" });
             _pugs.Add(new Pug() { Name = "聊城", EName = "liaocheng", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "山东省" });
@@ -306,7 +304,7 @@ namespace i团购
             _pugs.Add(new Pug() { Name = "郑州", EName = "zhengzhou", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "河南省" });
             _pugs.Add(new Pug() { Name = "洛阳", EName = "luoyang", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "河南省" });
             _pugs.Add(new Pug() { Name = "焦作", EName = "jiaozuo", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "河南省" });
-            _pugs.Add(new Pug() { Name = "商丘", EName = "shangqui", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "河南省" });
+            _pugs.Add(new Pug() { Name = "商丘", EName = "shangqiu", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "河南省" });
             _pugs.Add(new Pug() { Name = "信阳", EName = "xinyang", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "河南省" });
             _pugs.Add(new Pug() { Name = "新乡", EName = "xinxiang", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "河南省" });
             _pugs.Add(new Pug() { Name = "安阳", EName = "anyang", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "河南省" });
@@ -377,7 +375,7 @@ namespace i团购
             _pugs.Add(new Pug() { Name = "玉溪", EName = "yuxi", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "云南省" });
             _pugs.Add(new Pug() { Name = "大理", EName = "dali", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "云南省" });
             _pugs.Add(new Pug() { Name = "曲靖", EName = "qujing", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "云南省" });
-            _pugs.Add(new Pug() { Name = "邵通", EName = "shaotong", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "云南省" });
+            _pugs.Add(new Pug() { Name = "昭通", EName = "zhaotong", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "云南省" });
             _pugs.Add(new Pug() { Name = "保山", EName = "baoshan", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "云南省" });
             _pugs.Add(new Pug() { Name = "丽江", EName = "lijiang", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "云南省" });
             _pugs.Add(new Pug() { Name = "临沧", EName = "lincang", Birthday = new DateTime(2008, 3, 17), FavoriteToy = "云南省" });

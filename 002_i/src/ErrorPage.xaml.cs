@@ -61,6 +61,7 @@ namespace i团购
                 PhoneApplicationService.Current.State["exit"] = true;
             }
             // The back key does not go back; it leaves through the same path as the exit button.
+            e.Cancel = true;
             NavigationService.Navigate(new Uri("/NotEizst.xaml", UriKind.Relative));
         }
 

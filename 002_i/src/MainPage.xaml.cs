@@ -91,13 +91,14 @@ namespace i团购
                 prog.Text = "加载中...";
             }
             prog.IsVisible = true;
-            EmptyTextStack.Visibility = Visibility.Collapsed;
-            EmptyFavStack.Visibility = Visibility.Collapsed;
+            EmptyTextStack.Visibility = itemsList.Items.Count > 0 ? Visibility.Collapsed : Visibility.Visible;
+            EmptyFavStack.Visibility = favitemsList.Items.Count > 0 ? Visibility.Collapsed : Visibility.Visible;
             int resultcount = 0;//显示item个数
             Download download = new Download();
             // islunched is set in OnNavigatedFrom, so the database read, the daily cleanup and the
             // favourites load run only on the first Loaded of this page instance. Returning from
-            // another page skips this block and keeps the lists already bound.
+            // another page skips this block, keeps the lists already bound and only counts the
+            // stored deals again for the tile.
             if (!PhoneApplicationService.Current.State.ContainsKey("islunched"))
             {
                 //页面自动跳转回来不加载方法
@@ -111,8 +112,7 @@ namespace i团购
                 else
                 {
                     itemsList.ItemsSource = download.ReadItemListfromDB("全部", App.citystring);
-                    // This count drives the live tile text further down. It stays 0 whenever the
-                    // block above is skipped.
+                    // This count drives the live tile text further down.
                     resultcount = itemsList.Items.Count;
                 }
                 // The empty-state panel shares the grid cell with itemsList. It must be collapsed
@@ -135,6 +135,10 @@ namespace i团购
                 {
                     EmptyFavStack.Visibility = Visibility.Visible;
                 }
+            }
+            else
+            {
+                resultcount = download.ReadItemListfromDB("全部", App.citystring).Count;
             }
 
             // The site list is rebuilt on every Loaded, including returns from other pages, so its

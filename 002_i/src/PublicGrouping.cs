@@ -22,13 +22,13 @@ namespace i团购
             PublicGrouping<TKey, TElement> otherPersonName =
                                 obj as PublicGrouping<TKey, TElement>;
             if (otherPersonName != null)
-                return Key.Equals(otherPersonName.Key);
+                return Equals(Key, otherPersonName.Key);
             return false;
         }
 
         public override int GetHashCode()
         {
-            return Key.GetHashCode();
+            return Key == null ? 0 : Key.GetHashCode();
         }
 
         public TKey Key

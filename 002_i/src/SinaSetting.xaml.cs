@@ -106,7 +106,7 @@ namespace i团购
         private void UserNameCompleted(SdkRequestType sender, SdkResponse e)
         {
             // A response without a screen_name element saves nothing, so the tokens from this
-            // sign-in are dropped.
+            // sign-in are dropped and the success text gives way to a failure.
             if (e.content.Contains("screen_name"))
             {
                 XElement root = XElement.Parse(e.content);
@@ -137,6 +137,10 @@ namespace i团购
                     }
 
                     userSettings.Add("acessTokenSecret", acessTokenSecret);
+            }
+            else
+            {
+                sucesstext.Text = "授权失败，请按返回键返回!";
             }
         }
         /// <summary>

@@ -71,7 +71,7 @@ namespace i团购
             // zero once the user types past 140.
             texttitle.Text = "还可输入" + (140 - weibotextbox.Text.Length) + "个字";
 
-            IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication();
+            using IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication();
             // FileMode.Open requires TempJPEG.jpg to exist already in isolated storage. The upload
             // below sends the same file by name.
             using (Stream stream = store.OpenFile("TempJPEG.jpg", FileMode.Open))

@@ -176,6 +176,7 @@ namespace i团购
                     e.Result.Read(bytes, 0, bytes.Length);
                     fileStream.Write(bytes, 0, bytes.Length);
                     fileStream.Dispose();
+                    e.Result.Dispose();
                 }
                 using (IsolatedStorageFileStream fileStream = TempFile.OpenFile(tempJPEG, FileMode.Open))
                 {
@@ -265,15 +266,15 @@ namespace i团购
 
         /// <summary>
         /// Pinning acts as a toggle. If a tile whose URI contains the first 20 characters of the
-        /// title already exists, it is removed; otherwise a new tile is created. The 20-character
-        /// prefix is the tile key, so two deals that share that prefix map to the same tile.
+        /// title (the whole title when shorter) already exists, it is removed; otherwise a new tile
+        /// is created. The prefix is the tile key, so two deals that share it map to the same tile.
         /// </summary>
         private void PinToStart_Click(object sender, EventArgs e)
         {
             ShellTile secondaryTile =
                 ShellTile.ActiveTiles.FirstOrDefault(
-                x => (x.NavigationUri.ToString().Contains("tuanItemTitle=" + currenttuan.title.Substring(0, 20))));
-            String tuantitle = currenttuan.title.Substring(0, 20);
+                x => (x.NavigationUri.ToString().Contains("tuanItemTitle=" + currenttuan.title.Substring(0, Math.Min(20, currenttuan.title.Length)))));
+            String tuantitle = currenttuan.title.Substring(0, Math.Min(20, currenttuan.title.Length));
             if (secondaryTile == null)
             {
                 Download DownloadHelper = new Download();

@@ -200,6 +200,7 @@ namespace i团购
                     var bytes = new byte[size];
                     e.Result.Read(bytes, 0, bytes.Length);
                     fileStream.Write(bytes, 0, bytes.Length);
+                    e.Result.Dispose();
                 }
                 using (IsolatedStorageFileStream fileStream = TempFile.OpenFile(tempJPEG, FileMode.Open))
                 {
@@ -314,8 +315,8 @@ namespace i团购
 
             ShellTile secondaryTile =
                 ShellTile.ActiveTiles.FirstOrDefault(
-                x => (x.NavigationUri.ToString().Contains("tuanItemTitle=" + currenttuan.title.Substring(0, 20))));
-            String tuantitle = currenttuan.title.Substring(0, 20);
+                x => (x.NavigationUri.ToString().Contains("tuanItemTitle=" + currenttuan.title.Substring(0, Math.Min(20, currenttuan.title.Length)))));
+            String tuantitle = currenttuan.title.Substring(0, Math.Min(20, currenttuan.title.Length));
             if (secondaryTile == null)
             {
                 Download DownloadHelper = new Download();

@@ -80,6 +80,12 @@ namespace Microsoft.Phone.Controls
                 .Select(p => p.Split(new[] { '=' }, 2)).ToDictionary(p => Uri.UnescapeDataString(p[0]), p => p.Length > 1 ? Uri.UnescapeDataString(p[1]) : ""));
             Navigated?.Invoke(this, e);
             page.NavigatedTo(e);
+            Shown(page);
+        }
+
+        /// <summary>The page is shown again: Loaded on it and below it.</summary>
+        void Shown(PhoneApplicationPage page)
+        {
             Dispatcher.BeginInvoke(() => { page.RaiseLoaded(); foreach (var d in page.Descendants()) d.RaiseLoaded(); });
         }
 
@@ -103,7 +109,10 @@ namespace Microsoft.Phone.Controls
         public void Activate()
         {
             PhoneApplicationService.Current.Raise("Activated", new ActivatedEventArgs { IsApplicationInstancePreserved = true });
-            (Content as PhoneApplicationPage)?.NavigatedTo(new NavigationEventArgs(CurrentSource, NavigationMode.Back, Content));
+            var page = Content as PhoneApplicationPage;
+            if (page == null) return;
+            page.NavigatedTo(new NavigationEventArgs(CurrentSource, NavigationMode.Back, Content));
+            Shown(page);
         }
     }
 
