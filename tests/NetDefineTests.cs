@@ -7,6 +7,7 @@ using System.Net;
 using System.Net.Http;
 using System.Reflection;
 using System.Threading;
+using System.Xml.Serialization;
 using NetDefine;
 using StubWeb;
 using TalbeVo;
@@ -187,6 +188,26 @@ namespace Tests
         }
 
         [Fact]
+        public void RequestsWithAnEmptyCursorOrNoDataAreSent()
+        {
+            SignIn(Weibo.Password);
+            Assert.True(engine.NetRequest(ServiceType.GET_FRIENDS, new GetFriends_Fans { _userId = Weibo.UserId }));
+            Assert.Contains("/statuses/friends", Next(other)._content);
+            Assert.True(engine.NetRequest(ServiceType.HOURLYHOT_TRENDS_OPEN, null));
+            Assert.Contains("/trends/hourly", Next(other)._content);
+        }
+
+        [Fact]
+        public void ResponsesAreReadUnderTheirElementNamesAndAMissingNickStaysNull()
+        {
+            var message = (DirectMessage)new XmlSerializer(typeof(DirectMessage)).Deserialize(new StringReader(
+                "<direct_message><id>1</id><sender_screen_name>团购小编</sender_screen_name><recipient_screen_name>ExampleUser</recipient_screen_name></direct_message>"));
+            Assert.Equal(("团购小编", "ExampleUser"), (message.SenderScreenName, message.RecipientScreenName));
+            var post = (Mblog)new XmlSerializer(typeof(Mblog), new XmlRootAttribute("mblog")).Deserialize(new StringReader("<mblog><uid>1000001</uid></mblog>"));
+            Assert.Null(post.Nick);
+        }
+
+        [Fact]
         public void ReduceQualityCopiesAPictureOfUnknownSizeAndPendingPostsSurviveSerialization()
         {
             byte[] picture = Enumerable.Range(0, 3000).Select(i => (byte)i).ToArray();
@@ -201,6 +222,8 @@ namespace Tests
                 Assert.Equal(picture, copy.ToArray());
             }
             Assert.Equal(0, source.Position);
+            Assert.False(TalnenexTool.ReduceQuality(new MemoryStream(new byte[5 * 1024 * 1024]), "Shared/big.jpg", out newPath));
+            Assert.Equal("", newPath);
             Assert.EndsWith("Microsoft; PhoneHost)", TalnenexTool.GetUserAgent());
 
             CmdBase[] posts = { new UploadMessage { _status = "a" }, new UploadPic { _messageText = "b", _picPath = "p.jpg" },

@@ -255,7 +255,7 @@ namespace StubWeb
                         return Error(c, 400, "40017:Error: user does not exists");
                     return new XElement("relationship", Side("source", source, other), Side("target", other, source)).ToString();
                 case "/direct_messages/destroy_batch":
-                    string[] ids = c["ids"].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] ids = c["ids"].Split(',');
                     DeletedMessageBatches.Add(ids);
                     return new XElement("direct_messages", ids.Select(id => new XElement("direct_message", new XElement("id", id)))).ToString();
             }

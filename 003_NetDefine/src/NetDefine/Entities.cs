@@ -303,8 +303,9 @@ namespace NetDefine
                         wordEndPos = i;
                 }
 
-                // A total of exactly 30 ends at the last character, so the whole text is returned.
-                if (wordLength == 30)
+                // A total of exactly 29 or 30 ends at the last character, so the whole text is
+                // returned.
+                if (wordLength == 29 || wordLength == 30)
                 {
                     return _text.Substring(0, wordEndPos + 1);
                 }

@@ -75,11 +75,7 @@ namespace NetDefine
             set;
         }
 
-        /// <summary>
-        /// This element name is camelCase, unlike the other fields, and must match the response
-        /// exactly.
-        /// </summary>
-        [XmlElement("senderScreenName")]
+        [XmlElement("sender_screen_name")]
         public string SenderScreenName
         {
             get;
@@ -369,9 +365,9 @@ namespace NetDefine
                 // CJK characters make 21 bytes and are shown whole; an eighth makes 24 bytes, and
                 // the result becomes the first 7 characters plus "...". A 22-letter ASCII name
                 // likewise becomes 7 letters plus "...". More than 21 bytes always means at least
-                // 8 UTF-16 characters, so Substring(0, 7) stays in range. A null nick makes
-                // GetByteCount throw.
-                int l = Encoding.UTF8.GetByteCount(_nick);
+                // 8 UTF-16 characters, so Substring(0, 7) stays in range. A null nick counts as
+                // empty and comes back null.
+                int l = Encoding.UTF8.GetByteCount(_nick ?? "");
                 if (l > 21)
                 {
                     return _nick.Substring(0, 7) + "...";

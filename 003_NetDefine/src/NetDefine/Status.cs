@@ -96,13 +96,13 @@ namespace NetDefine
 
         /// <summary>
         /// Trim strips U+2029 paragraph separators at both ends only; ones inside the text remain.
-        /// Reading requires _text to have been set.
+        /// A text never set reads as null.
         /// </summary>
         [XmlElement("text")]
         public string Text {
             get
             {
-                return this._text.Trim('\x2029');
+                return this._text?.Trim('\x2029');
             }
             set
             {

@@ -151,7 +151,7 @@ namespace NetDefine
                     }
 
                 }
-                if (c == 14)
+                if (c == 13 || c == 14)
                 {
                     return this.ScreenName.Substring(0, lastDotIndex + 1);
                 }

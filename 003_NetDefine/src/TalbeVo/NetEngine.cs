@@ -66,12 +66,12 @@ namespace TalbeVo
         /// <returns>返回确定存储了的记录流</returns>
         private Stream DealXmlRecord(NetDefine.ServiceType type, Stream temStream, StateInfo state, out bool ifHaveMore, out int newCount)
         {
+            IsolatedStorageFileStream localStream = null;
             try
             {
                 IsolatedStorageSettings setting = IsolatedStorageSettings.ApplicationSettings;
                 IsolatedStorageFile isolatedStorage = IsolatedStorageFile.GetUserStoreForApplication();
                 DataMgr mgr = DataMgr.getInstance();
-                IsolatedStorageFileStream localStream = null;
 
                 XDocument newDoument = XDocument.Load(temStream);
                 XDocument localDocument = null;
@@ -457,6 +457,10 @@ namespace TalbeVo
             catch (Exception ex)
             {
                 SinaBase.Logger.Fatal("Err in DealXmlRecord:" + ex.Message);
+                if (null != localStream)
+                {
+                    localStream.Close();
+                }
                 throw ex;
             }
         }
@@ -657,10 +661,10 @@ namespace TalbeVo
                     else
                     {
                         bool lockTaken = false;
+                        Stream deStream = null;
                         try
                         {
                             Monitor.Enter(DataMgr.getInstance().xmlLock, ref lockTaken);
-                            Stream deStream = null;
 
                             int newCount = 0;
                             bool isRecorded = false;
@@ -1009,6 +1013,7 @@ namespace TalbeVo
                         }
                         finally
                         {
+                            if (null != deStream) deStream.Close();
                             if (lockTaken) Monitor.Exit(DataMgr.getInstance().xmlLock);
                         }
                     }
@@ -1115,7 +1120,7 @@ namespace TalbeVo
                     }
                     isAuth = tem.isAuth;
                 }
-                else if (!string.IsNullOrEmpty(data.acessToken))
+                else if (null != data && !string.IsNullOrEmpty(data.acessToken))
                 {
                     isAuth = true;
                 }
@@ -1808,7 +1813,7 @@ namespace TalbeVo
                 {
                     rr.AddParameter("count", cmd._count);
                 }
-                else if (cmd._page.Length > 0)
+                if (cmd._page.Length > 0)
                 {
                     rr.AddParameter("page", cmd._page);
                 }
@@ -2496,7 +2501,7 @@ namespace TalbeVo
                     }
                     string extension = Path.GetExtension(cmd._portraitPath);
                     string picName = Path.GetFileName(cmd._portraitPath);
-                    if ("png" == extension)
+                    if (".png" == extension)
                     {
                         CondErrCallback("image type not support png.");
                         return false;
@@ -2634,7 +2639,7 @@ namespace TalbeVo
                 }
                 if (cmd._polygons.Length > 0)
                 {
-                    rr.AddParameter("_polygons", cmd._polygons);
+                    rr.AddParameter("polygons", cmd._polygons);
                 }
             }
             else if (type == NetDefine.ServiceType.FREE_LOOK_OPEN)
@@ -3091,6 +3096,7 @@ namespace TalbeVo
                     catch(Exception ex)
                     {
                         SinaBase.Logger.Fatal(ex.Message);
+                        return false;
                     }
                 }
                 _state = ParaStateInfo(type, data);
@@ -3145,6 +3151,7 @@ namespace TalbeVo
                                 return;
                             };
                             NetDefine.BatchCmd tem = new NetDefine.BatchCmd();
+                            Array.Resize(ref nweKey, j + 1);
                             tem.idsArray = nweKey;
                             NetRequest(type, tem, NetDefine.DataType.XML);
                             j = 0;
@@ -3562,7 +3569,7 @@ namespace TalbeVo
                     }
                     state.count = cmd._count.Length > 0 ? int.Parse(cmd._count) : 20;
                     state.ifMore = cmd.isMore;
-                    state.atFirst = (-1 == int.Parse(cmd._cursor));
+                    state.atFirst = (0 == cmd._cursor.Length || -1 == int.Parse(cmd._cursor));
                 }
             }
             else if (type == NetDefine.ServiceType.GET_FAVORITES)

@@ -36,7 +36,7 @@ namespace TalbeVo
                     desPicQuality = 30;
                     break;
             }
-            
+            IsolatedStorageFileStream newFileStream = null;
             try
             {
                 Logger.Info(string.Format("Quarty:{0}", desPicQuality)); 
@@ -60,7 +60,7 @@ namespace TalbeVo
                     if (file.FileExists(filename))
                         file.DeleteFile(filename);
 
-                    IsolatedStorageFileStream newFileStream = file.CreateFile(filename);
+                    newFileStream = file.CreateFile(filename);
 
                     int width = sourcePic.PixelWidth;
                     int height = sourcePic.PixelHeight;
@@ -82,9 +82,9 @@ namespace TalbeVo
                             byte[] blocks = new byte[window];
                             int size = _stream.Read(blocks, 0, window);
                             newFileStream.Write(blocks, 0, size);
-                            // A short read marks the end of the stream. The loop relies on Read
-                            // filling the whole 1024-byte window until then.
-                            if (size < window)
+                            // An empty read marks the end of the stream; a short one may come
+                            // before it.
+                            if (size <= 0)
                                 continueWriting = false;
                         }
                     }
@@ -113,13 +113,15 @@ namespace TalbeVo
                     }
 
                     // The copy branch is checked here too, so a quality-100 or zero-size copy of 5
-                    // MB or more also ends with newPath empty.
+                    // MB or more also ends with newPath empty and false.
                     if (newFileStream.Length >= 5 * 1024 * 1024)
                     {
                         //尽管已经压到最小质量了,图片还是大于5M
                         newPath = "";
                         _stream.Position = 0;
                         Logger.Warn("ReduceQuality failed,beacause image is too big.");
+                        newFileStream.Close();
+                        return false;
                     }
 
                     newFileStream.Close();
@@ -131,6 +133,7 @@ namespace TalbeVo
                 //失败了,记一个日志
                 Logger.Fatal("ReduceQuality failed,exception:" + exp.Message);
                 Logger.Fatal("InnerException:" + (exp.InnerException != null ? exp.InnerException.Message : ""));
+                if (newFileStream != null) newFileStream.Close();
                 newPath = "";
                 _stream.Position = 0;
                 return false;
