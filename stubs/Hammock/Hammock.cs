@@ -1,12 +1,16 @@
 // Stand-in for the Hammock REST library (not served): the members 003_NetDefine calls. A request is
 // sent by RestSharp over HttpClient (so HttpClient.DefaultProxy applies), signed with OAuth 1.0
 // HMAC-SHA1 (protected resource, xAuth client authentication, request and access token) or basic auth,
-// with form or multipart bodies; a file to upload is read from isolated storage.
+// with form or multipart bodies; a file to upload is read from isolated storage. For https, the phone
+// trusts the certificate of stubs/Web, its proxy (Trusted).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.IsolatedStorage;
 using System.Net;
+using System.Net.Http;
+using System.Net.Security;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -96,7 +100,8 @@ namespace Hammock
                 UserAgent = request.UserAgent,
                 Encoding = request.Encoding ?? Encoding.UTF8,
                 AutomaticDecompression = (System.Net.DecompressionMethods)(int)request.DecompressionMethods,
-                CalculateResponseStatus = r => ResponseStatus.Completed
+                CalculateResponseStatus = r => ResponseStatus.Completed,
+                RemoteCertificateValidationCallback = (sender, certificate, chain, errors) => Trusted(new Uri(Authority), certificate, errors)
             };
             using (RestSharp.RestClient client = new RestSharp.RestClient(options))
             {
@@ -128,6 +133,20 @@ namespace Hammock
                     InnerException = r.IsSuccessStatusCode ? null : new WebException("The remote server returned an error: (" + (int)r.StatusCode + ").", r.ErrorException)
                 };
             }
+        }
+
+        /// <summary>
+        /// The phone's trust: a certificate that passes the usual checks, or else one that fails only for its
+        /// unknown issuer and is the one stubs/Web, the phone's loopback proxy, wrote for its https hosts
+        /// (tuan-web-PORT.crt in the temp folder).
+        /// </summary>
+        static bool Trusted(Uri address, X509Certificate certificate, SslPolicyErrors errors)
+        {
+            if (errors != SslPolicyErrors.RemoteCertificateChainErrors) return errors == SslPolicyErrors.None;
+            Uri proxy = HttpClient.DefaultProxy.GetProxy(address);
+            if (proxy == null || !proxy.IsLoopback) return false;
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "tuan-web-" + proxy.Port + ".crt");
+            return File.Exists(file) && X509Certificate2.CreateFromPem(File.ReadAllText(file)).GetCertHashString() == certificate.GetCertHashString();
         }
 
         static IAuthenticator Authenticator(IWebCredentials credentials)

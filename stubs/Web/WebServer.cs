@@ -1,9 +1,12 @@
 // Stand-in for every outside host the code names: one loopback HTTP server that the phone's network
 // (HttpClient.DefaultProxy, WebRequest.DefaultWebProxy) uses as its proxy, so requests arrive in absolute
-// form with the host names the code has, and are routed on that host.
+// form with the host names the code has, and are routed on that host; https ones come through a CONNECT
+// tunnel (Tunnel.cs).
 using System;
+using System.IO;
 using System.Linq;
 using System.Net;
+using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -34,13 +37,17 @@ namespace StubWeb
         /// </summary>
         public static WebServer Start(int port = 0)
         {
+            X509Certificate2 certificate = Tunnel.NewCertificate(WeiboHosts);
             WebApplicationBuilder builder = WebApplication.CreateEmptyBuilder(new WebApplicationOptions());
-            builder.WebHost.UseKestrelCore().ConfigureKestrel(o => o.Listen(IPAddress.Loopback, port));
+            builder.WebHost.UseKestrelCore().ConfigureKestrel(o => o.Listen(IPAddress.Loopback, port,
+                l => l.Use(next => connection => Tunnel.Handle(connection, next, certificate))));
             WebApplication app = builder.Build();
             app.Run(Route);
             app.StartAsync().GetAwaiter().GetResult();
             string address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
-            return new WebServer(app, new Uri(address).Port);
+            WebServer server = new WebServer(app, new Uri(address).Port);
+            File.WriteAllText(Tunnel.TrustFile(server.Port), certificate.ExportCertificatePem());
+            return server;
         }
 
         static Task Route(HttpContext context)
@@ -60,6 +67,7 @@ namespace StubWeb
 
         public void Dispose()
         {
+            File.Delete(Tunnel.TrustFile(Port));
             app.StopAsync().GetAwaiter().GetResult();
             app.DisposeAsync().AsTask().GetAwaiter().GetResult();
         }

@@ -4,7 +4,8 @@
 // It answers from a small in-memory state: one account (UserName/Password), follows, posted statuses.
 // The oauth_token of the Authorization header says which account calls; an unknown one is refused.
 // Answers are the XML NetDefine's classes read; errors the <hash> error_code/error form (xAuth:
-// a form-encoded error), the inner API's <rss> errno/errmsg.
+// a form-encoded error), the inner API's <rss> errno/errmsg. A password (xAuth, inner login) is taken over
+// https only.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -151,6 +152,8 @@ namespace StubWeb
                     string userId;
                     if (c["x_auth_mode"] == "client_auth")
                     {
+                        if (!c.Context.Request.IsHttps)
+                            return FormError(c, 403, "40310:Error: password only over https");
                         if (c["x_auth_username"] != UserName || c["x_auth_password"] != Password)
                             return FormError(c, 403, "40309:Error: password error");
                         userId = UserId;
@@ -272,6 +275,8 @@ namespace StubWeb
             switch (c.Path)
             {
                 case "/interface/f/ttt/v3/login.php":
+                    if (!c.Context.Request.IsHttps)
+                        return InnerError("-101", "密码只能经https发送");
                     if (c["u"] != UserName || c["p"] != Password)
                         return InnerError("-100", "用户名或密码错误");
                     string gsid = NewKey();

@@ -37,6 +37,9 @@ namespace TalbeVo
 
         internal const string publicApiUrl = "http://api.t.sina.com.cn";
         const string innerApiUrl = "http://api.weibo.cn";
+        // Requests that carry the user's password go over TLS.
+        const string publicApiSecureUrl = "https://api.t.sina.com.cn";
+        const string innerApiSecureUrl = "https://api.weibo.cn";
         const string fromForVersion = "10104020";
 
         Hammock.Authentication.IWebCredentials credentials;
@@ -3058,7 +3061,7 @@ namespace TalbeVo
             }
             else
             {
-                rc.Authority = innerApiUrl;
+                rc.Authority = type == NetDefine.ServiceType.INN_LOGIN ? innerApiSecureUrl : innerApiUrl;
             }
             rc.HasElevatedPermissions = true;
             string requestId = "";
@@ -3184,7 +3187,7 @@ namespace TalbeVo
             };
             RestClient _client = new RestClient
             {
-                Authority = publicApiUrl,
+                Authority = publicApiSecureUrl,
                 Credentials = credentials,
                 HasElevatedPermissions = true
             };
