@@ -47,6 +47,7 @@ namespace StubWeb
             string address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
             WebServer server = new WebServer(app, new Uri(address).Port);
             File.WriteAllText(Tunnel.TrustFile(server.Port), certificate.ExportCertificatePem());
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => File.Delete(Tunnel.TrustFile(server.Port));
             return server;
         }
 
@@ -67,7 +68,6 @@ namespace StubWeb
 
         public void Dispose()
         {
-            File.Delete(Tunnel.TrustFile(Port));
             app.StopAsync().GetAwaiter().GetResult();
             app.DisposeAsync().AsTask().GetAwaiter().GetResult();
         }
