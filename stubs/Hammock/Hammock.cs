@@ -1,8 +1,8 @@
 // Stand-in for the Hammock REST library (not served): the members 003_NetDefine calls. A request is
 // sent by RestSharp over HttpClient (so HttpClient.DefaultProxy applies), signed with OAuth 1.0
 // HMAC-SHA1 (protected resource, xAuth client authentication, request and access token) or basic auth,
-// with form or multipart bodies; a file to upload is read from isolated storage. For https, the phone
-// trusts the certificate of stubs/Web, its proxy (Trusted).
+// with form or multipart bodies; a file to upload is read from isolated storage as the request is begun.
+// For https, the phone trusts the certificate of stubs/Web, its proxy (Trusted).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -66,19 +66,38 @@ namespace Hammock
         public bool HasElevatedPermissions { get; set; }
 
         /// <summary>
-        /// Sends the request on a worker thread and calls back there with the response. The caller's
-        /// SynchronizationContext is told of the request (OperationStarted/Completed) and is current
-        /// during the callback, so requests the callback starts are counted too until the last ends.
+        /// Reads the files to upload at once, then sends the request on a worker thread and calls back
+        /// there with the response. The caller's SynchronizationContext is told of the request
+        /// (OperationStarted/Completed) and is current during the callback, so requests the callback
+        /// starts are counted too until the last ends.
         /// </summary>
         public void BeginRequest(RestRequest request, RestCallback callback)
         {
             SynchronizationContext context = SynchronizationContext.Current;
             if (context != null) context.OperationStarted();
             CancellationToken token = cancel.Token;
+            List<byte[]> files = new List<byte[]>();
+            Exception unread = null;
+            try
+            {
+                foreach (string[] f in request.Files)
+                    using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
+                    using (Stream s = store.OpenFile(f[2], FileMode.Open, FileAccess.Read))
+                    {
+                        MemoryStream m = new MemoryStream();
+                        s.CopyTo(m);
+                        files.Add(m.ToArray());
+                    }
+            }
+            catch (Exception ex) { unread = ex; }
             Task.Run(async () =>
             {
                 RestResponse response;
-                try { response = await Send(request, token); }
+                try
+                {
+                    if (unread != null) throw unread;
+                    response = await Send(request, files, token);
+                }
                 catch (Exception ex) { response = new RestResponse { Content = "", ContentStream = new MemoryStream(), UnKnowException = ex }; }
                 SynchronizationContext.SetSynchronizationContext(context);
                 try { callback(request, response, null); }
@@ -92,7 +111,7 @@ namespace Hammock
 
         public void StopRequest() { cancel.Cancel(); }
 
-        async Task<RestResponse> Send(RestRequest request, CancellationToken token)
+        async Task<RestResponse> Send(RestRequest request, List<byte[]> files, CancellationToken token)
         {
             RestClientOptions options = new RestClientOptions(Authority)
             {
@@ -109,16 +128,8 @@ namespace Hammock
                 foreach (var p in request.Parameters) rr.AddParameter(p.Key, p.Value);
                 foreach (var p in request.Fields) rr.AddParameter(p.Key, p.Value);
                 if (request.Fields.Count > 0 || request.Files.Count > 0) rr.AlwaysMultipartFormData = true;
-                foreach (string[] f in request.Files)
-                {
-                    using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
-                    using (Stream s = store.OpenFile(f[2], FileMode.Open, FileAccess.Read))
-                    {
-                        MemoryStream m = new MemoryStream();
-                        s.CopyTo(m);
-                        rr.AddFile(f[0], m.ToArray(), f[1], f[3]);
-                    }
-                }
+                for (int i = 0; i < request.Files.Count; i++)
+                    rr.AddFile(request.Files[i][0], files[i], request.Files[i][1], request.Files[i][3]);
                 RestSharp.RestResponse r = await client.ExecuteAsync(rr, token);
                 if (r.ResponseStatus != ResponseStatus.Completed)
                     throw r.ErrorException ?? new WebException(r.ResponseStatus.ToString());
