@@ -313,10 +313,10 @@ namespace i团购
         private void PinToStart_Click(object sender, EventArgs e)
         {
 
+            String tuantitle = currenttuan.title.Substring(0, Math.Min(20, currenttuan.title.Length));
             ShellTile secondaryTile =
                 ShellTile.ActiveTiles.FirstOrDefault(
-                x => (x.NavigationUri.ToString().Contains("tuanItemTitle=" + currenttuan.title.Substring(0, Math.Min(20, currenttuan.title.Length)))));
-            String tuantitle = currenttuan.title.Substring(0, Math.Min(20, currenttuan.title.Length));
+                x => (x.NavigationUri.ToString().Contains("tuanItemTitle=" + tuantitle)));
             if (secondaryTile == null)
             {
                 Download DownloadHelper = new Download();
