@@ -105,7 +105,7 @@ namespace Helper
           {
           ToDoDataContext db = new ToDoDataContext(ToDoDataContext.DBConnectionString);
           // 返回结果到结果集中
-          var allCats = from item in db.ToDoItemsfav.Cast<favItem>()
+          var allCats = from item in db.ToDoItemsfav
                         select item;
           List<favItem> allC = new List<favItem>(allCats);
 
@@ -291,7 +291,7 @@ namespace Helper
             ToDoDataContext db = new ToDoDataContext(ToDoDataContext.DBConnectionString);
 
             // 返回结果到结果集中
-            var allCats = from item in db.ToDoItems.Cast<tuanItem>()
+            var allCats = from item in db.ToDoItems
                           where (item.website.Equals(sitename) || sitename.Equals("全部"))
                           && (item.city.Equals(city) || item.city.Equals("全国"))
                           select item;
@@ -309,7 +309,7 @@ namespace Helper
             ToDoDataContext db = new ToDoDataContext(ToDoDataContext.DBConnectionString);
 
             // 返回结果到结果集中
-            var allCats = from item in db.SiteListDB.Cast<ItemViewModel>()
+            var allCats = from item in db.SiteListDB
                           select item;
             ObservableCollection<ItemViewModel> allC = new ObservableCollection<ItemViewModel>(allCats);
 
@@ -545,7 +545,7 @@ namespace Helper
         public void cleareDB()
           {
           ToDoDataContext db = new ToDoDataContext(ToDoDataContext.DBConnectionString);
-          var allfav = from item in db.ToDoItemsfav.Cast<favItem>()
+          var allfav = from item in db.ToDoItemsfav
                        select item;
           List<favItem> allFAV = allfav.ToList();
           db.Dispose();
