@@ -65,7 +65,7 @@ namespace Helper
             // 创建数据库上下文
             ObservableCollection<ItemViewModel> re = null;
             // Opens the local database file in isolated storage.
-            using ToDoDataContext toDoDB = new ToDoDataContext("Data Source=isostore:/ToDo.sdf");
+            using ToDoDataContext toDoDB = new ToDoDataContext(ToDoDataContext.DBConnectionString);
 
             // Loads every stored site row into the collection, so the count below shows whether
             // seeding has already happened.
