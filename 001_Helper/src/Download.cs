@@ -122,14 +122,14 @@ namespace Helper
             {
             try
                 {
-                XElement xmlSina = XElement.Parse(result);
+                XElement feedXml = XElement.Parse(result);
                 if(result.Contains("meituan.com") && result.Contains("美团网"))
                     {
-                    xmlresultMeituan(xmlSina);
+                    xmlresultMeituan(feedXml);
                     }
                 else
                     {
-                    xmlresultallothers(xmlSina);
+                    xmlresultallothers(feedXml);
                     }
                 }
             catch
@@ -141,7 +141,7 @@ namespace Helper
         /// Otherwise the lookup throws and the whole feed is dropped.
         /// </summary>
         IsolatedStorageSettings userSettings = IsolatedStorageSettings.ApplicationSettings;
-        public void xmlresultallothers(XElement xmlSina)
+        public void xmlresultallothers(XElement feedXml)
           {
           ObservableCollection<tuanItem> tis = new ObservableCollection<tuanItem>();
 
@@ -149,7 +149,7 @@ namespace Helper
           // Feed times are seconds since 1970 UTC, and 8 hours are added to show UTC+8 dates. For
           // example, 86400 gives 1970-01-02 08:00, shown as "01月02日". The format drops the year.
           var time = new DateTime(1970, 1, 1).AddHours(8);
-          foreach (var item in xmlSina.Elements("url"))
+          foreach (var item in feedXml.Elements("url"))
             {
             fi = new tuanItem();
             fi.city = "北京";
@@ -229,12 +229,12 @@ namespace Helper
             isoStore.Dispose();
 
             }
-        public void xmlresultMeituan(XElement xmlSina)
+        public void xmlresultMeituan(XElement feedXml)
         {
             var time = new DateTime(1970, 1, 1).AddHours(8);
             ObservableCollection<tuanItem> tis = new ObservableCollection<tuanItem>();
             tuanItem fi;
-            foreach (var item in xmlSina.Elements("deals").Elements("data"))
+            foreach (var item in feedXml.Elements("deals").Elements("data"))
             {
                 // Nationwide deals pass this check, but the check at the end of the loop drops
                 // them, so only the user's own city is stored from this feed.
