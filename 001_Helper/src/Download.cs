@@ -105,13 +105,13 @@ namespace Helper
           {
           ToDoDataContext db = new ToDoDataContext(ToDoDataContext.DBConnectionString);
           // 返回结果到结果集中
-          var allCats = from item in db.ToDoItemsfav
+          var allFavs = from item in db.ToDoItemsfav
                         select item;
-          List<favItem> allC = new List<favItem>(allCats);
+          List<favItem> favList = new List<favItem>(allFavs);
 
           db.SubmitChanges();
           db.Dispose();
-          return allC;
+          return favList;
           }
         /// <summary>
         /// The feed format is chosen by text markers, and only a feed with both markers takes the
@@ -291,15 +291,15 @@ namespace Helper
             ToDoDataContext db = new ToDoDataContext(ToDoDataContext.DBConnectionString);
 
             // 返回结果到结果集中
-            var allCats = from item in db.ToDoItems
+            var matches = from item in db.ToDoItems
                           where (item.website.Equals(sitename) || sitename.Equals("全部"))
                           && (item.city.Equals(city) || item.city.Equals("全国"))
                           select item;
-            ObservableCollection<tuanItem> allC = new ObservableCollection<tuanItem>(allCats);
+            ObservableCollection<tuanItem> deals = new ObservableCollection<tuanItem>(matches);
            
             db.SubmitChanges();
             db.Dispose();
-            return allC;
+            return deals;
             }
         /// <summary>
         /// Returns every site row, whatever the arguments.
@@ -309,13 +309,13 @@ namespace Helper
             ToDoDataContext db = new ToDoDataContext(ToDoDataContext.DBConnectionString);
 
             // 返回结果到结果集中
-            var allCats = from item in db.SiteListDB
+            var allRows = from item in db.SiteListDB
                           select item;
-            ObservableCollection<ItemViewModel> allC = new ObservableCollection<ItemViewModel>(allCats);
+            ObservableCollection<ItemViewModel> sites = new ObservableCollection<ItemViewModel>(allRows);
 
             db.SubmitChanges();
             db.Dispose();
-            return allC;
+            return sites;
             }
         /// <summary>
         /// An empty batch writes nothing and leaves the counts unchanged. The site count is taken
@@ -501,14 +501,14 @@ namespace Helper
 
 
           // 返回结果到结果集中
-          var allCats = from item in db.ToDoItemsfav
+          var matches = from item in db.ToDoItemsfav
                         where item.title.Contains(subtitle)
                         select item;
-          var ll = allCats.ToList();
+          var found = matches.ToList();
           db.Dispose();
-          if (ll.Count > 0)
+          if (found.Count > 0)
             {
-            return ll[0];
+            return found[0];
             }
           return null;
           }
