@@ -383,9 +383,9 @@ namespace Helper
         /// <param name="Counttext">数字图标文本</param>
         public void freshTile(string backtext, string Counttext)
             {
-            ShellTile tiles = ShellTile.ActiveTiles.First();
+            ShellTile tile = ShellTile.ActiveTiles.First();
 
-            if (tiles != null)
+            if (tile != null)
                 {
                 int count;
                 // An empty count shows as 0. Any other non-numeric text throws FormatException.
@@ -403,7 +403,7 @@ namespace Helper
                     BackContent = backtext
                 };
 
-                tiles.Update(tileData);
+                tile.Update(tileData);
                 }
             }
 
