@@ -415,7 +415,7 @@ namespace Helper
         public string CreateBackground(string id)
           {
           const string shellContentDirectory = "Shared/ShellContent/Tiles";
-          string backgroundPngFilePath = String.Format("{0}/{1}.jpg", shellContentDirectory, id);
+          string backgroundJpgFilePath = String.Format("{0}/{1}.jpg", shellContentDirectory, id);
           // A reference to the store.
           using (IsolatedStorageFile myStore = IsolatedStorageFile.GetUserStoreForApplication())
             {
@@ -426,10 +426,10 @@ namespace Helper
               }
             if (myStore.FileExists("TempJPEG.jpg"))
               {
-              myStore.CopyFile("TempJPEG.jpg", backgroundPngFilePath, true);
+              myStore.CopyFile("TempJPEG.jpg", backgroundJpgFilePath, true);
               }
             }
-          return "isostore:/" + backgroundPngFilePath;
+          return "isostore:/" + backgroundJpgFilePath;
           }
         /// <summary>
         /// Renders a 173x173 tile image with the downloaded picture, or the bundled one, across the
@@ -473,7 +473,7 @@ namespace Helper
           if (resourceStream != null) resourceStream.Dispose();
           isoStore.Dispose();
           const string shellContentDirectory = "Shared/ShellContent/Tiles";
-          string backgroundPngFilePath = String.Format("{0}/{1}small.jpg", shellContentDirectory, id);
+          string backgroundJpgFilePath = String.Format("{0}/{1}small.jpg", shellContentDirectory, id);
           // Writes a WriteableBitmap object to a JPEG stream in IsoltedStorage.
           using (IsolatedStorageFile myStore =
             IsolatedStorageFile.GetUserStoreForApplication())
@@ -484,12 +484,12 @@ namespace Helper
               }
 
             using (var fileStream =
-                                   myStore.OpenFile(backgroundPngFilePath, System.IO.FileMode.Create))
+                                   myStore.OpenFile(backgroundJpgFilePath, System.IO.FileMode.Create))
               {
               wBitmap.SaveJpeg(fileStream, 173, 173, 0, 100);
               }
             }
-          return "isostore:/" + backgroundPngFilePath;
+          return "isostore:/" + backgroundJpgFilePath;
           }
         /// <summary>
         /// Returns the first favourite whose title contains the text, or null when none does.
