@@ -1,5 +1,5 @@
-// Stand-in for the group-buying sites seeded in 001_Helper/src/MainViewModel.cs LoadData: each site's
-// feed at its address, rendered from deals.xml in the format 001_Helper/src/Download.cs reads (the
+// Stand-in for the group-buying sites seeded in Helper/src/MainViewModel.cs LoadData: each site's
+// feed at its address, rendered from deals.xml in the format Helper/src/Download.cs reads (the
 // standard urlset feed, its 大众点评团 variant, or the Meituan feed), and the deal images.
 using System;
 using System.Collections.Generic;
