@@ -74,8 +74,8 @@ namespace i团购
             {
                 // Assumes every selectable item is a Pug. Anything else would make this cast
                 // throw.
-                Pug emailLibrary = (Pug)LongList.SelectedItem;
-                if (emailLibrary != null)
+                Pug selectedCity = (Pug)LongList.SelectedItem;
+                if (selectedCity != null)
                 {
                     prog.IsVisible = true;
                     // isolated storage settings
@@ -93,11 +93,11 @@ namespace i团购
                     }
                     // The in-memory App values are updated together with the persisted settings,
                     // so the rest of the app sees the new city without reloading settings.
-                    App.citystring = emailLibrary.Name.ToString();
+                    App.citystring = selectedCity.Name.ToString();
                     // EName is not unique across entries. For example "suzhou" and "taizhou" each
                     // belong to two different Names, so only the Name/EName pair together picks
                     // out one entry.
-                    App.citystringE = emailLibrary.EName.ToString();
+                    App.citystringE = selectedCity.EName.ToString();
                     // "citystring" holds the Chinese name and "citystringE" holds the romanised
                     // name. Both keys are written on every selection, so they always describe the
                     // same city.
