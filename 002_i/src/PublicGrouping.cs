@@ -19,10 +19,10 @@ namespace i团购
 
         public override bool Equals(Object obj)
         {
-            PublicGrouping<TKey, TElement> otherPersonName =
+            PublicGrouping<TKey, TElement> otherGrouping =
                                 obj as PublicGrouping<TKey, TElement>;
-            if (otherPersonName != null)
-                return Equals(Key, otherPersonName.Key);
+            if (otherGrouping != null)
+                return Equals(Key, otherGrouping.Key);
             return false;
         }
 
