@@ -183,8 +183,8 @@ namespace i团购
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            Download But = new Download();
-            But.cleareDB();
+            Download download = new Download();
+            download.cleareDB();
         }
 
         #region  清除缓存
