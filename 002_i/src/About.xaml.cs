@@ -198,10 +198,10 @@ namespace i团购
                 if (m_storageFile.DirectoryExists(tuanImgPath))
                 {
 
-                    string str = System.IO.Path.Combine(tuanImgPath, "*.*");
+                    string searchPattern = System.IO.Path.Combine(tuanImgPath, "*.*");
                     // GetFileNames returns bare names, so the folder is prepended again before
                     // deleting.
-                    string[] files = m_storageFile.GetFileNames(str);
+                    string[] files = m_storageFile.GetFileNames(searchPattern);
 
                     foreach (string file in files)
                     {
