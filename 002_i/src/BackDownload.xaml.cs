@@ -198,9 +198,9 @@ namespace i团购
 
         void work_DoWork(object sender, DoWorkEventArgs e)
         {
-            string DownNamecc = e.Argument as string;
+            string filename = e.Argument as string;
             Helper.Download dl = new Helper.Download();
-            dl.ReadFiletoSave(DownNamecc);
+            dl.ReadFiletoSave(filename);
 
         }
         void transfer_TransferProgressChanged(object sender, BackgroundTransferEventArgs e)
