@@ -290,16 +290,16 @@ namespace i团购
 
 
         }
-        void AddOneSites(SiteList i)
+        void AddOneSites(SiteList site)
         {
             // siteurl may be absolute or relative; website is used both as the download file name
             // and as the Tag that later names the final file.
-            Uri downloadUri = new Uri(i.siteurl.ToString(),UriKind.RelativeOrAbsolute);
+            Uri downloadUri = new Uri(site.siteurl.ToString(),UriKind.RelativeOrAbsolute);
             BackgroundTransferRequest transferRequest = new BackgroundTransferRequest(downloadUri);
             transferRequest.Method = "GET";
 
 
-            string website = i.website.ToString();
+            string website = site.website.ToString();
             using (IsolatedStorageFile isoStorage = IsolatedStorageFile.GetUserStoreForApplication())
             {
                 // Deletes any earlier file with the final name so a stale copy is not mistaken for
