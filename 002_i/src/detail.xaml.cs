@@ -165,11 +165,11 @@ namespace i团购
         {
             if (e.Error == null)
             {
-                IsolatedStorageFile TempFile;
-                TempFile = IsolatedStorageFile.GetUserStoreForApplication();
+                IsolatedStorageFile isoStore;
+                isoStore = IsolatedStorageFile.GetUserStoreForApplication();
                 string tempJPEG = "TempJPEG.jpg";
-                if (TempFile.FileExists(tempJPEG)) TempFile.DeleteFile(tempJPEG);
-                using (IsolatedStorageFileStream fileStream = TempFile.OpenFile(tempJPEG, FileMode.Create))
+                if (isoStore.FileExists(tempJPEG)) isoStore.DeleteFile(tempJPEG);
+                using (IsolatedStorageFileStream fileStream = isoStore.OpenFile(tempJPEG, FileMode.Create))
                 {
                     var size = e.Result.Length;
                     var bytes = new byte[size];
@@ -178,7 +178,7 @@ namespace i团购
                     fileStream.Dispose();
                     e.Result.Dispose();
                 }
-                using (IsolatedStorageFileStream fileStream = TempFile.OpenFile(tempJPEG, FileMode.Open))
+                using (IsolatedStorageFileStream fileStream = isoStore.OpenFile(tempJPEG, FileMode.Open))
                 {
                     BitmapImage bitmapImage = new BitmapImage();
                     bitmapImage.SetSource(fileStream);

@@ -190,11 +190,11 @@ namespace i团购
         {
             if (e.Error == null)
             {
-                IsolatedStorageFile TempFile;
-                TempFile = IsolatedStorageFile.GetUserStoreForApplication();
+                IsolatedStorageFile isoStore;
+                isoStore = IsolatedStorageFile.GetUserStoreForApplication();
                 string tempJPEG = "TempJPEG.jpg";
-                if (TempFile.FileExists(tempJPEG)) TempFile.DeleteFile(tempJPEG);
-                using (IsolatedStorageFileStream fileStream = TempFile.OpenFile(tempJPEG, FileMode.Create))
+                if (isoStore.FileExists(tempJPEG)) isoStore.DeleteFile(tempJPEG);
+                using (IsolatedStorageFileStream fileStream = isoStore.OpenFile(tempJPEG, FileMode.Create))
                 {
                     var size = e.Result.Length;
                     var bytes = new byte[size];
@@ -202,13 +202,13 @@ namespace i团购
                     fileStream.Write(bytes, 0, bytes.Length);
                     e.Result.Dispose();
                 }
-                using (IsolatedStorageFileStream fileStream = TempFile.OpenFile(tempJPEG, FileMode.Open))
+                using (IsolatedStorageFileStream fileStream = isoStore.OpenFile(tempJPEG, FileMode.Open))
                 {
                     BitmapImage bitmapImage = new BitmapImage();
                     bitmapImage.SetSource(fileStream);
                     img.Source = bitmapImage;
                 }
-                TempFile.Dispose();
+                isoStore.Dispose();
             }
         }
 
