@@ -110,13 +110,13 @@ namespace i团购
             {
                 numbers.Visibility = Visibility.Collapsed;
             }
-            String temp = ("来自:" + selecteditem.website);
-            websitename.Text = temp;
+            String fromsite = ("来自:" + selecteditem.website);
+            websitename.Text = fromsite;
             detaillink = selecteditem.loc;
             // Example: title "A", price "9.9", start "2012", site "X" and loc "u" give
             // "A||9.9||2012||来自:X||链接u". Price and time are read back from the text boxes set just
             // above, so this line must run after them.
-            detailall = selecteditem.title + "||" + price.Text + "||" + time.Text + "||" + temp + "||链接" + selecteditem.loc;
+            detailall = selecteditem.title + "||" + price.Text + "||" + time.Text + "||" + fromsite + "||链接" + selecteditem.loc;
         }
 
         /// <summary>

@@ -128,10 +128,10 @@ namespace i团购
             {
                 numbers.Visibility = Visibility.Collapsed;
             }
-            String temp = ("来自:" + selecteditem.website);
-            websitename.Text = temp;
+            String fromsite = ("来自:" + selecteditem.website);
+            websitename.Text = fromsite;
             detaillink = selecteditem.loc;
-            detailall = selecteditem.title + "||" + price.Text + "||" + time.Text + "||" + temp + "||链接" + selecteditem.loc;
+            detailall = selecteditem.title + "||" + price.Text + "||" + time.Text + "||" + fromsite + "||链接" + selecteditem.loc;
         }
 
         private String TrimDetail(String detail)
