@@ -51,7 +51,7 @@ namespace i团购
                 if (tuanItemTitle != null)
                 {
                     Dhelper = new Download();
-                    currenttuan = (favItem)Dhelper.findFaviteminDB(tuanItemTitle);
+                    currenttuan = Dhelper.findFaviteminDB(tuanItemTitle);
                     // The tile points to a deal that is no longer in favourites. The tile is
                     // removed and the user is told, leaving currenttuan null; the Loaded handler
                     // then leaves the page.
