@@ -318,12 +318,12 @@ namespace i团购
         }
 
         //下载团购数据
-        public void Downloaddata(string u)
+        public void Downloaddata(string url)
         {
             prog.Text = "正在下载...";
             prog.IsVisible = true;
             WebClient downloadlashou = new WebClient();
-            Uri downlashouuri = new Uri(u);
+            Uri downlashouuri = new Uri(url);
             if (downloadlashou.IsBusy)
             {
                 downloadlashou.CancelAsync();
