@@ -322,18 +322,18 @@ namespace i团购
         {
             prog.Text = "正在下载...";
             prog.IsVisible = true;
-            WebClient downloadlashou = new WebClient();
-            Uri downlashouuri = new Uri(url);
-            if (downloadlashou.IsBusy)
+            WebClient siteclient = new WebClient();
+            Uri siteuri = new Uri(url);
+            if (siteclient.IsBusy)
             {
-                downloadlashou.CancelAsync();
+                siteclient.CancelAsync();
             }
-            downloadlashou.DownloadStringAsync(downlashouuri);
-            downloadlashou.DownloadStringCompleted += new DownloadStringCompletedEventHandler(lashou_DownloadStringCompleted);
+            siteclient.DownloadStringAsync(siteuri);
+            siteclient.DownloadStringCompleted += new DownloadStringCompletedEventHandler(site_DownloadStringCompleted);
         }
 
         //下载数据完成方法
-        void lashou_DownloadStringCompleted(object sender, DownloadStringCompletedEventArgs e)
+        void site_DownloadStringCompleted(object sender, DownloadStringCompletedEventArgs e)
         {
             prog.Text = "下载完成,处理中...";
             prog.IsVisible = true;
