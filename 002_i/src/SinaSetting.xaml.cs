@@ -110,7 +110,7 @@ namespace i团购
             if (e.content.Contains("screen_name"))
             {
                 XElement root = XElement.Parse(e.content);
-                userName = root.Element("source").Element("screen_name").Value.ToString();
+                userName = root.Element("source").Element("screen_name").Value;
                     // ApplicationSettings.Add throws on an existing key, so each key is removed
                     // before it is added again.
                     if (userSettings.Contains("userName"))
