@@ -135,7 +135,7 @@ namespace i团购
                         IsolatedStorageFile isoStore = IsolatedStorageFile.GetUserStoreForApplication();
                         try
                         {                                                
-                            string tag = (string)transfer.Tag;
+                            string tag = transfer.Tag;
                             if (isoStore.FileExists(tag))
                                 isoStore.DeleteFile(tag);
                             if (isoStore.FileExists(transfer.DownloadLocation.OriginalString))
