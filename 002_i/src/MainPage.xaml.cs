@@ -22,7 +22,7 @@ namespace i团购
         ProgressIndicator prog;//进度条
         MainViewModel siteListViewModel = new MainViewModel();//网站列表ViewModel
         string currentweb;
-        ToDoDataContext toDoDB = new ToDoDataContext("Data Source=isostore:/ToDo.sdf");
+        ToDoDataContext toDoDB = new ToDoDataContext(ToDoDataContext.DBConnectionString);
         tuanItem selecteditem = new tuanItem();
         favItem selecteditemfav = new favItem();
         List<tuanItem> templist = new List<tuanItem>();
