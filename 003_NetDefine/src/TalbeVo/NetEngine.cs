@@ -2341,7 +2341,7 @@ namespace TalbeVo
                     CondErrCallback("message is null or _userName is null");
                     return false;
                 }
-                string md5Value = MD5.GetMd5String(cmd._userName + cmd._passWord + ServiceData.MD5Key);
+                string md5Value = MD5Core.GetHashString(cmd._userName + cmd._passWord + ServiceData.MD5Key);
                 char[] sFactor = new char[8];
                 sFactor[0] = md5Value[1];
                 sFactor[1] = md5Value[5];
@@ -2371,7 +2371,7 @@ namespace TalbeVo
                     CondErrCallback("userID is null");
                     return false;
                 }
-                string md5Value = MD5.GetMd5String(userID + ServiceData.MD5Key);
+                string md5Value = MD5Core.GetHashString(userID + ServiceData.MD5Key);
                 char[] sFactor = new char[8];
                 sFactor[0] = md5Value[1];
                 sFactor[1] = md5Value[5];
@@ -2418,7 +2418,7 @@ namespace TalbeVo
                     return false;
                 }
 
-                string md5Value = MD5.GetMd5String(userID + ServiceData.MD5Key);
+                string md5Value = MD5Core.GetHashString(userID + ServiceData.MD5Key);
                 char[] sFactor = new char[8];
                 sFactor[0] = md5Value[1];
                 sFactor[1] = md5Value[5];
@@ -2533,7 +2533,7 @@ namespace TalbeVo
                     CondErrCallback("userID is null.");
                     return false;
                 }
-                string md5Value = MD5.GetMd5String(userID + ServiceData.MD5Key);
+                string md5Value = MD5Core.GetHashString(userID + ServiceData.MD5Key);
                 char[] sFactor = new char[8];
                 sFactor[0] = md5Value[1];
                 sFactor[1] = md5Value[5];

@@ -1,15 +1,16 @@
+using System.Security.Cryptography;
 using System.Text;
 
 namespace TalbeVo
 {
-    public static class MD5
+    public static class MD5Core
     {
         /// <summary>
         /// MD5 of the UTF-8 bytes of the text, as 32 lower-case hex digits.
         /// </summary>
-        public static string GetMd5String(string text)
+        public static string GetHashString(string text)
         {
-            byte[] hash = System.Security.Cryptography.MD5.HashData(Encoding.UTF8.GetBytes(text));
+            byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(text));
             StringBuilder sb = new StringBuilder();
             foreach (byte b in hash)
             {
