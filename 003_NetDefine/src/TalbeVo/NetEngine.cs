@@ -472,19 +472,19 @@ namespace TalbeVo
         {
             if (null != otherCallBack)
             {
-                string errCode = "0";
+                string errCode = NetDefine.EErrCode.XSUCCESS;
                 string specificCode = "";
                 if (null != response.UnKnowException)
                 {
-                    errCode = "005";
+                    errCode = NetDefine.EErrCode.NET_UNUSUAL;
                 }
                 else if (null != response.InnerException ||
                     (200 != (int)response.StatusCode))
                 {
-                    errCode = "005";
+                    errCode = NetDefine.EErrCode.NET_UNUSUAL;
                     if (!string.IsNullOrEmpty(response.Content))
                     {
-                        errCode = "006";
+                        errCode = NetDefine.EErrCode.SERVER_ERR;
                         try
                         {
                             if (NetDefine.DataType.XML == state.dataType)
@@ -554,7 +554,7 @@ namespace TalbeVo
                     {
                         isSucess = false;
                         string errInfo = "网络异常";
-                        deResponse = new NetDefine.ErrorRes { ErrCode = "005",ErrInfo = errInfo };
+                        deResponse = new NetDefine.ErrorRes { ErrCode = NetDefine.EErrCode.NET_UNUSUAL,ErrInfo = errInfo };
                         
                         SinaBase.Logger.Info(errInfo + "-ServerType:" + type.ToString());
                     }
@@ -578,17 +578,17 @@ namespace TalbeVo
                             // 对于502等情况本地进行解析
                             SinaBase.Logger.Info("web exception but Not xml,content:" + response.Content);
                             tem = new NetDefine.ErrorRes();
-                            tem.ErrCode = "005";
+                            tem.ErrCode = NetDefine.EErrCode.NET_UNUSUAL;
 
                             if( !string.IsNullOrEmpty(response.Content) )
                             {
                                 if(503 == (int)response.StatusCode)
                                 {
-                                    tem.ErrCode = "0503";
+                                    tem.ErrCode = NetDefine.EErrCode.NET_ERR503;
                                 }
                                 else if(404 == (int)response.StatusCode)
                                 {
-                                    tem.ErrCode = "0404";
+                                    tem.ErrCode = NetDefine.EErrCode.NET_ERR404;
                                 }
                                 else
                                 {
@@ -653,7 +653,7 @@ namespace TalbeVo
                             {
                                 SinaBase.Logger.Warn("exception in param");
                                 isSucess = false;
-                                deResponse = new NetDefine.ErrorRes { ErrCode = "005", ErrInfo = string.IsNullOrEmpty(response.Content) ? "InnerException,and invaild xml callback." : response.Content };
+                                deResponse = new NetDefine.ErrorRes { ErrCode = NetDefine.EErrCode.NET_UNUSUAL, ErrInfo = string.IsNullOrEmpty(response.Content) ? "InnerException,and invaild xml callback." : response.Content };
                             }
                         }
                     }
@@ -1077,7 +1077,7 @@ namespace TalbeVo
             {
                 if (null != otherCallBack)
                 {
-                    string errCode = "021";
+                    string errCode = NetDefine.EErrCode.XPARAM_ERR;
                     otherCallBack(type,
                     new otherCallbackResponse
                     {
@@ -1093,7 +1093,7 @@ namespace TalbeVo
                 {
                     NetDefine.ErrorRes deResponse = new NetDefine.ErrorRes
                     {
-                        ErrCode = "021",
+                        ErrCode = NetDefine.EErrCode.XPARAM_ERR,
                         ErrInfo = e1
                     };
                     insideCallBack(type, (null != data) ? data.requestId : "", (null != data) ? data._queueId : "", false, deResponse,false, (null != data) ? data.isMore : false);
@@ -3201,13 +3201,13 @@ namespace TalbeVo
             {
                 if (null != e2.UnKnowException)
                 {
-                    string errCode = "005";
+                    string errCode = NetDefine.EErrCode.NET_UNUSUAL;
                     callBack(false, errCode, "无网络.");
                     return;
                 }
                 else if (null != e2.InnerException)
                 {
-                    string errCode = "005";
+                    string errCode = NetDefine.EErrCode.NET_UNUSUAL;
                     if (!string.IsNullOrEmpty(e2.Content))
                     {
                         string jsonInfo = HttpUtility.UrlDecode(e2.Content);
@@ -3219,7 +3219,7 @@ namespace TalbeVo
                         }
                         if ("40309" == errCode)
                         {
-                            errCode = "004";
+                            errCode = NetDefine.EErrCode.XAUTH_FAILED;
                         }
                     }
                     callBack(false, errCode, "登录失败.");
@@ -3242,7 +3242,7 @@ namespace TalbeVo
                     tem2 = GetQueryParameter(jsonInfo, "error_CN");
                     if (string.IsNullOrEmpty(tem1))
                     {
-                        tem1 = "004";
+                        tem1 = NetDefine.EErrCode.XAUTH_FAILED;
                     }
                     SinaBase.Logger.Warn(string.Format("Xauth False.errcode:{0},message:{1}", tem1, tem2));
                     callBack(false, tem1, tem2);
@@ -3267,7 +3267,7 @@ namespace TalbeVo
                     if (!i1)
                     {
                         SinaBase.Logger.Warn("AuthInnerLogin Failed.");
-                        callBack(false, "002", "内部登录时错误");
+                        callBack(false, NetDefine.EErrCode.XINNER_LOGION_FAILED, "内部登录时错误");
                         return;
                     }
 
@@ -3280,7 +3280,7 @@ namespace TalbeVo
                             return;
                         }
                         SinaBase.Logger.Info("XAuth All Done.");
-                        callBack(true, "0", "XAuth登录成功");
+                        callBack(true, NetDefine.EErrCode.XSUCCESS, "XAuth登录成功");
                         return;
                     });
                     return;
@@ -3308,7 +3308,7 @@ namespace TalbeVo
                 if (null == tem)
                 {
                     SinaBase.Logger.Warn("Login False,When Get UserInfo.");
-                    callBack(false, "003", "登录失败!");
+                    callBack(false, NetDefine.EErrCode.XAUTH_VERIFY, "登录失败!");
                     return;
                 }
 
@@ -3339,7 +3339,7 @@ namespace TalbeVo
                     DataMgr.getInstance().SaveLoginUser(tem, false);
                 }
 
-                callBack(true, "0", "核实用户信息成功");
+                callBack(true, NetDefine.EErrCode.XSUCCESS, "核实用户信息成功");
                 DataMgr.getInstance().SaveAccount();
                 return;
             };
@@ -3365,7 +3365,7 @@ namespace TalbeVo
                         DataMgr.getInstance().SaveLoginUser(uonlyUser, false);
 
                         SinaBase.Logger.Info("Login Sucess.");
-                        callBack(true, "0", "登录成功!");
+                        callBack(true, NetDefine.EErrCode.XSUCCESS, "登录成功!");
                         return;
                     }
                 }
@@ -3423,7 +3423,7 @@ namespace TalbeVo
                         {
                             if ("1" == retInfo.Result)
                             {
-                                callBack(true, "0", "成功");
+                                callBack(true, NetDefine.EErrCode.XSUCCESS, "成功");
                                 return;
                             }
 
