@@ -479,7 +479,7 @@ namespace TalbeVo
                     errCode = NetDefine.EErrCode.NET_UNUSUAL;
                 }
                 else if (null != response.InnerException ||
-                    (200 != (int)response.StatusCode))
+                    (HttpStatusCode.OK != response.StatusCode))
                 {
                     errCode = NetDefine.EErrCode.NET_UNUSUAL;
                     if (!string.IsNullOrEmpty(response.Content))
@@ -559,7 +559,7 @@ namespace TalbeVo
                         SinaBase.Logger.Info(errInfo + "-ServerType:" + type.ToString());
                     }
                     else if (null != response.InnerException ||
-                        (200 != (int)response.StatusCode))
+                        (HttpStatusCode.OK != response.StatusCode))
                     {
                         isSucess = false;
                         NetDefine.ErrorRes tem = null;
@@ -582,11 +582,11 @@ namespace TalbeVo
 
                             if( !string.IsNullOrEmpty(response.Content) )
                             {
-                                if(503 == (int)response.StatusCode)
+                                if(HttpStatusCode.ServiceUnavailable == response.StatusCode)
                                 {
                                     tem.ErrCode = NetDefine.EErrCode.NET_ERR503;
                                 }
-                                else if(404 == (int)response.StatusCode)
+                                else if(HttpStatusCode.NotFound == response.StatusCode)
                                 {
                                     tem.ErrCode = NetDefine.EErrCode.NET_ERR404;
                                 }
