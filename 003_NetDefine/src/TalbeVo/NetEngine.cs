@@ -1188,24 +1188,24 @@ namespace TalbeVo
 
             rr.Credentials = credentials;
 
-            string nathod;
+            string format;
             if (NetDefine.DataType.XML == dataType)
             {
-                nathod = ".xml";
+                format = ".xml";
             }
             else
             {
-                nathod = ".json";
+                format = ".json";
             }
 
             if (type == NetDefine.ServiceType.VERIFY_CREDENTIALS)
             {
-                rr.Path = "/account/verify_credentials" + nathod;
+                rr.Path = "/account/verify_credentials" + format;
                 rr.Method = WebMethod.Get;
             }
             else if (type == NetDefine.ServiceType.GET_USER_INFO)
             {
-                rr.Path = "/users/show" + nathod;
+                rr.Path = "/users/show" + format;
                 rr.Method = WebMethod.Get;
 
                 NetDefine.FriendShip cmd = data as NetDefine.FriendShip;
@@ -1226,7 +1226,7 @@ namespace TalbeVo
             else if (type == NetDefine.ServiceType.GET_FRIENDS)
             {
                 //friends关注用户列表的微博,followers 粉丝
-                rr.Path = "/statuses/friends" + nathod;
+                rr.Path = "/statuses/friends" + format;
                 rr.Method = WebMethod.Get;
 
                 NetDefine.GetFriends_Fans cmd = data as NetDefine.GetFriends_Fans;
@@ -1256,7 +1256,7 @@ namespace TalbeVo
             else if (type == NetDefine.ServiceType.GET_FANS)
             {
                 //friends关注用户列表的微博,followers 粉丝
-                rr.Path = "/statuses/followers" + nathod;
+                rr.Path = "/statuses/followers" + format;
                 rr.Method = WebMethod.Get;
 
                 NetDefine.GetFriends_Fans cmd = data as NetDefine.GetFriends_Fans;
@@ -1284,7 +1284,7 @@ namespace TalbeVo
             }
             else if (type == NetDefine.ServiceType.GET_FAVORITES)
             {
-                rr.Path = "/favorites" + nathod;
+                rr.Path = "/favorites" + format;
                 rr.Method = WebMethod.Get;
 
                 NetDefine.GetFavorite cmd = data as NetDefine.GetFavorite;
@@ -1300,7 +1300,7 @@ namespace TalbeVo
             }
             else if (type == NetDefine.ServiceType.ADD_FAVORITE)//收藏微博
             {
-                rr.Path = "/favorites/create" + nathod;
+                rr.Path = "/favorites/create" + format;
                 rr.Method = WebMethod.Post;
 
                 NetDefine.BlogID cmd = data as NetDefine.BlogID;
@@ -1327,7 +1327,7 @@ namespace TalbeVo
                     CondErrCallback("_blogID length is zero.");
                     return false;
                 }
-                rr.Path = "/favorites/destroy/" + cmd._blogID + nathod;
+                rr.Path = "/favorites/destroy/" + cmd._blogID + format;
                 rr.Method = WebMethod.Post;
             }
             else if (type == NetDefine.ServiceType.UPLOAD_MESSAGE)//文字微博
@@ -1343,7 +1343,7 @@ namespace TalbeVo
                     return false;
                 }
 
-                rr.Path = "/statuses/update" + nathod;
+                rr.Path = "/statuses/update" + format;
                 rr.Method = WebMethod.Post;
 
                 if (cmd._status.Length > 0)
@@ -1379,7 +1379,7 @@ namespace TalbeVo
                     CondErrCallback("param data type error.");
                     return false;
                 }
-                rr.Path = "/statuses/upload" + nathod;
+                rr.Path = "/statuses/upload" + format;
                 rr.Method = WebMethod.Post;
                 rr.AddField("status", cmd._messageText);
                 if (cmd._lat.Length > 0)
@@ -1426,7 +1426,7 @@ namespace TalbeVo
                     CondErrCallback("blogID length is zero.");
                     return false;
                 }
-                string path = string.Format("/statuses/show/{0}{1}", cmd._blogID, nathod);
+                string path = string.Format("/statuses/show/{0}{1}", cmd._blogID, format);
                 rr.Path = path;
                 rr.Method = WebMethod.Get;
             }
@@ -1442,7 +1442,7 @@ namespace TalbeVo
                 {
                     return false;
                 }
-                rr.Path = "/statuses/destroy/" + cmd._blogID + nathod;
+                rr.Path = "/statuses/destroy/" + cmd._blogID + format;
                 rr.Method = WebMethod.Post;
             }
             else if (type == NetDefine.ServiceType.FRIENDS_TIMELINE)
@@ -1457,7 +1457,7 @@ namespace TalbeVo
                     CondErrCallback("param data type error.");
                     return false;
                 }
-                rr.Path = "/statuses/friends_timeline" + nathod;
+                rr.Path = "/statuses/friends_timeline" + format;
                 rr.Method = WebMethod.Get;
                 if (cmd._sinceID.Length > 0)
                 {
@@ -1496,7 +1496,7 @@ namespace TalbeVo
                     CondErrCallback("param data type error.");
                     return false;
                 }
-                rr.Path = "/statuses/user_timeline" + nathod;
+                rr.Path = "/statuses/user_timeline" + format;
                 rr.Method = WebMethod.Get;
                 if (cmd._userId.Length > 0)
                 {
@@ -1543,7 +1543,7 @@ namespace TalbeVo
                     CondErrCallback("param data type error.");
                     return false;
                 }
-                rr.Path = "/statuses/mentions" + nathod;
+                rr.Path = "/statuses/mentions" + format;
                 rr.Method = WebMethod.Get;
                 if (cmd._sinceID.Length > 0)
                 {
@@ -1574,7 +1574,7 @@ namespace TalbeVo
                     CondErrCallback("param data type error.");
                     return false;
                 }
-                rr.Path = "/statuses/comment" + nathod;
+                rr.Path = "/statuses/comment" + format;
                 rr.Method = WebMethod.Post;
                 if (cmd._blogID.Length > 0)
                 {
@@ -1622,7 +1622,7 @@ namespace TalbeVo
                     CondErrCallback("param data type error.");
                     return false;
                 }
-                rr.Path = "/statuses/reply" + nathod;
+                rr.Path = "/statuses/reply" + format;
                 rr.Method = WebMethod.Post;
                 if (cmd._blogID.Length > 0)
                 {
@@ -1653,7 +1653,7 @@ namespace TalbeVo
                     CondErrCallback("param data type error.");
                     return false;
                 }
-                rr.Path = "/statuses/comments_timeline" + nathod;
+                rr.Path = "/statuses/comments_timeline" + format;
                 rr.Method = WebMethod.Get;
                 if (cmd._sinceID.Length > 0)
                 {
@@ -1684,7 +1684,7 @@ namespace TalbeVo
                     CondErrCallback("param data type error.");
                     return false;
                 }
-                rr.Path = "/statuses/comments_by_me" + nathod;
+                rr.Path = "/statuses/comments_by_me" + format;
                 rr.Method = WebMethod.Get;
                 if (cmd._sinceID.Length > 0)
                 {
@@ -1715,7 +1715,7 @@ namespace TalbeVo
                     CondErrCallback("param data type error.");
                     return false;
                 }
-                rr.Path = "/statuses/comments_to_me" + nathod;
+                rr.Path = "/statuses/comments_to_me" + format;
                 rr.Method = WebMethod.Get;
                 if (cmd._sinceID.Length > 0)
                 {
@@ -1747,7 +1747,7 @@ namespace TalbeVo
                     return false;
                 }
 
-                rr.Path = "/statuses/comments" + nathod;
+                rr.Path = "/statuses/comments" + format;
                 rr.Method = WebMethod.Get;
                 if (cmd._blogID.Length > 0)
                 {
@@ -1774,7 +1774,7 @@ namespace TalbeVo
                     CondErrCallback("param data type error.");
                     return false;
                 }
-                rr.Path = "/direct_messages/new" + nathod;
+                rr.Path = "/direct_messages/new" + format;
                 rr.Method = WebMethod.Post;
                 if (cmd._messageText.Length > 0)
                 {
@@ -1802,7 +1802,7 @@ namespace TalbeVo
                     return false;
                 }
 
-                rr.Path = "/direct_messages" + nathod;
+                rr.Path = "/direct_messages" + format;
                 rr.Method = WebMethod.Get;
                 if (cmd._sinceID.Length > 0)
                 {
@@ -1834,7 +1834,7 @@ namespace TalbeVo
                     return false;
                 }
 
-                rr.Path = "/direct_messages/sent" + nathod;
+                rr.Path = "/direct_messages/sent" + format;
                 rr.Method = WebMethod.Get;
                 if (cmd._sinceID.Length > 0)
                 {
@@ -1866,7 +1866,7 @@ namespace TalbeVo
                     return false;
                 }
 
-                rr.Path = "/statuses/counts" + nathod;
+                rr.Path = "/statuses/counts" + format;
                 rr.Method = WebMethod.Get;
                 if (null == cmd.idsArray)
                 {
@@ -1897,7 +1897,7 @@ namespace TalbeVo
                     return false;
                 }
 
-                rr.Path = "/direct_messages/destroy_batch" + nathod;
+                rr.Path = "/direct_messages/destroy_batch" + format;
                 rr.Method = WebMethod.Post;
                 if (null == cmd || null == cmd.idsArray)
                 {
@@ -1929,7 +1929,7 @@ namespace TalbeVo
                     return false;
                 }
 
-                rr.Path = "/users/search" + nathod;
+                rr.Path = "/users/search" + format;
                 rr.Method = WebMethod.Get;
                 if (cmd._keyWord.Length > 0)
                 {
@@ -1997,7 +1997,7 @@ namespace TalbeVo
                     return false;
                 }
 
-                rr.Path = "/search/suggestions/at_users" + nathod;
+                rr.Path = "/search/suggestions/at_users" + format;
                 rr.Method = WebMethod.Get;
                 if (cmd._keyword.Length > 0)
                 {
@@ -2028,7 +2028,7 @@ namespace TalbeVo
                     CondErrCallback("param data type error.");
                     return false;
                 }
-                rr.Path = "/statuses/search" + nathod;
+                rr.Path = "/statuses/search" + format;
                 rr.Method = WebMethod.Get;
                 if (cmd._q.Length > 0)
                 {
@@ -2137,7 +2137,7 @@ namespace TalbeVo
                     return false;
                 }
 
-                rr.Path = "/statuses/repost" + nathod;
+                rr.Path = "/statuses/repost" + format;
                 rr.Method = WebMethod.Post;
                 if (cmd._blogID.Length > 0)
                 {
@@ -2165,7 +2165,7 @@ namespace TalbeVo
                     return false;
                 }
 
-                rr.Path = "/statuses/repost_by_me" + nathod;
+                rr.Path = "/statuses/repost_by_me" + format;
                 rr.Method = WebMethod.Get;
                 if (cmd._sinceID.Length > 0)
                 {
@@ -2197,7 +2197,7 @@ namespace TalbeVo
                     return false;
                 }
 
-                rr.Path = "/friendships/create" + nathod;
+                rr.Path = "/friendships/create" + format;
                 rr.Method = WebMethod.Post;
                 if (cmd._userId.Length > 0)
                 {
@@ -2220,7 +2220,7 @@ namespace TalbeVo
                     CondErrCallback("param data type error.");
                     return false;
                 }
-                rr.Path = "/friendships/destroy" + nathod;
+                rr.Path = "/friendships/destroy" + format;
                 rr.Method = WebMethod.Post;
                 if (cmd._userId.Length > 0)
                 {
@@ -2243,7 +2243,7 @@ namespace TalbeVo
                     CondErrCallback("param data type error.");
                     return false;
                 }
-                rr.Path = "/friendships/exists" + nathod;
+                rr.Path = "/friendships/exists" + format;
                 rr.Method = WebMethod.Get;
                 if (cmd._userA.Length > 0)
                 {
@@ -2267,7 +2267,7 @@ namespace TalbeVo
                     return false;
                 }
 
-                rr.Path = "/friendships/show" + nathod;
+                rr.Path = "/friendships/show" + format;
                 rr.Method = WebMethod.Get;
                 if (cmd._sourceId.Length > 0)
                 {
@@ -2298,7 +2298,7 @@ namespace TalbeVo
                     CondErrCallback("param data type error.");
                     return false;
                 }
-                rr.Path = "/statuses/unread" + nathod;
+                rr.Path = "/statuses/unread" + format;
                 rr.Method = WebMethod.Get;
                 if (cmd.withNewStatus.Length > 0)
                 {
@@ -2322,7 +2322,7 @@ namespace TalbeVo
                     return false;
                 }
 
-                rr.Path = "/statuses/reset_count" + nathod;
+                rr.Path = "/statuses/reset_count" + format;
                 rr.Method = WebMethod.Post;
                 if (cmd._type.Length > 0)
                 {
@@ -2582,7 +2582,7 @@ namespace TalbeVo
                     return false;
                 }
 
-                rr.Path = "/location/base/get_map_image" + nathod;
+                rr.Path = "/location/base/get_map_image" + format;
                 rr.Method = WebMethod.Get;
                 if (cmd._centerCoordinates.Length > 0)
                 {
@@ -2658,7 +2658,7 @@ namespace TalbeVo
                     return false;
                 }
 
-                rr.Path = "/statuses/public_timeline" + nathod;
+                rr.Path = "/statuses/public_timeline" + format;
                 rr.Method = WebMethod.Get;
                 if (cmd._count.Length > 0)
                 {
@@ -2678,7 +2678,7 @@ namespace TalbeVo
                     return false;
                 }
 
-                rr.Path = "/statuses/hot/repost_daily" + nathod;
+                rr.Path = "/statuses/hot/repost_daily" + format;
                 rr.Method = WebMethod.Get;
                 if (cmd._count.Length > 0)
                 {
@@ -2698,7 +2698,7 @@ namespace TalbeVo
                     return false;
                 }
 
-                rr.Path = "/statuses/hot/comments_daily" + nathod;
+                rr.Path = "/statuses/hot/comments_daily" + format;
                 rr.Method = WebMethod.Get;
                 if (cmd._count.Length > 0)
                 {
@@ -2718,7 +2718,7 @@ namespace TalbeVo
                     return false;
                 }
 
-                rr.Path = "/statuses/hot/repost_weekly" + nathod;
+                rr.Path = "/statuses/hot/repost_weekly" + format;
                 rr.Method = WebMethod.Get;
                 if (cmd._count.Length > 0)
                 {
@@ -2738,7 +2738,7 @@ namespace TalbeVo
                     return false;
                 }
 
-                rr.Path = "/statuses/hot/comments_weekly" + nathod;
+                rr.Path = "/statuses/hot/comments_weekly" + format;
                 rr.Method = WebMethod.Get;
                 if (cmd._count.Length > 0)
                 {
@@ -2761,7 +2761,7 @@ namespace TalbeVo
                 {
                     return false;
                 }
-                rr.Path = "/statuses/comment_destroy/" + cmd._blogID + nathod;
+                rr.Path = "/statuses/comment_destroy/" + cmd._blogID + format;
                 rr.Method = WebMethod.Post;
             }
             else if (type == NetDefine.ServiceType.MESSAGE_CONTACT_USERS)
@@ -2772,7 +2772,7 @@ namespace TalbeVo
                     CondErrCallback("param data type error.");
                     return false;
                 }
-                string path = "/direct_messages/userlist" + nathod;
+                string path = "/direct_messages/userlist" + format;
                 rr.Path = path;
                 rr.Method = WebMethod.Get;
 
@@ -2793,7 +2793,7 @@ namespace TalbeVo
                     CondErrCallback("param data type error.");
                     return false;
                 }
-                string path = "/direct_messages/with" + nathod;
+                string path = "/direct_messages/with" + format;
                 rr.Path = path;
                 rr.Method = WebMethod.Get;
 
@@ -2835,7 +2835,7 @@ namespace TalbeVo
                     CondErrCallback("mid length is zero.");
                     return false;
                 }
-                rr.Path = "/queryid" + nathod;
+                rr.Path = "/queryid" + format;
                 rr.Method = WebMethod.Get;
                 string tem = "";
                 for (int i = 0; i < cmd.mid.Length; i++)
@@ -2879,7 +2879,7 @@ namespace TalbeVo
                     return false;
                 }
 
-                rr.Path = "/shortUrl" + nathod;
+                rr.Path = "/shortUrl" + format;
                 rr.Method = WebMethod.Get;
                 if (cmd._url.Length > 0)
                 {
@@ -2896,17 +2896,17 @@ namespace TalbeVo
             }
             else if (type == NetDefine.ServiceType.HOURLYHOT_TRENDS_OPEN)
             {
-                rr.Path = "/trends/hourly" + nathod;
+                rr.Path = "/trends/hourly" + format;
                 rr.Method = WebMethod.Get;
             }
             else if (type == NetDefine.ServiceType.DAILYHOT_TRENDS_OPEN)
             {
-                rr.Path = "/trends/daily" + nathod;
+                rr.Path = "/trends/daily" + format;
                 rr.Method = WebMethod.Get;
             }
             else if (type == NetDefine.ServiceType.WEEKLYHOT_TRENDS_OPEN)
             {
-                rr.Path = "/trends/weekly" + nathod;
+                rr.Path = "/trends/weekly" + format;
                 rr.Method = WebMethod.Get;
             }
             else if (type == NetDefine.ServiceType.GROUP_LIST)
@@ -2924,7 +2924,7 @@ namespace TalbeVo
                     SinaBase.Logger.Warn("userId should not be null");
                     return false;
                 }
-                rr.Path = string.Format("/{0}/lists{1}", userId, nathod);
+                rr.Path = string.Format("/{0}/lists{1}", userId, format);
                 rr.Method = WebMethod.Get;
 
                 if (cmd._cursor.Length > 0)
@@ -2955,7 +2955,7 @@ namespace TalbeVo
                     CondErrCallback("groupId length is zero.");
                     return false;
                 }
-                rr.Path = string.Format("/{0}/lists/{1}/statuses{2}", userId, cmd._groupId, nathod);
+                rr.Path = string.Format("/{0}/lists/{1}/statuses{2}", userId, cmd._groupId, format);
                 rr.Method = WebMethod.Get;
 
 
@@ -2987,7 +2987,7 @@ namespace TalbeVo
                     return false;
                 }
 
-                rr.Path = "/trends" + nathod;
+                rr.Path = "/trends" + format;
                 rr.Method = WebMethod.Get;
                 if (cmd._user_id.Length > 0)
                 {
@@ -3011,7 +3011,7 @@ namespace TalbeVo
                     return false;
                 }
 
-                rr.Path = "/trends/follow" + nathod;
+                rr.Path = "/trends/follow" + format;
                 rr.Method = WebMethod.Post;
                 if (cmd._trendName.Length > 0)
                 {
@@ -3027,7 +3027,7 @@ namespace TalbeVo
                     return false;
                 }
 
-                rr.Path = "/trends/destroy" + nathod;
+                rr.Path = "/trends/destroy" + format;
                 rr.Method = WebMethod.Delete;
                 if (cmd._trendId.Length > 0)
                 {
