@@ -421,8 +421,7 @@ namespace TalbeVo
                                     for(int j =0 ; j < localSubElements.Count() ;j ++)
                                     {
                                         XElement hel = localSubElements.ElementAt(j);
-                                        XElement hidl = hel.Element("id");
-                                        if(hidl.Value == lel.Element("id").Value)//等于
+                                        if(hel.Element("id").Value == lel.Element("id").Value)//等于
                                         {
                                             hel.Remove();
                                             break;
@@ -1077,13 +1076,12 @@ namespace TalbeVo
             {
                 if (null != otherCallBack)
                 {
-                    string errCode = NetDefine.EErrCode.XPARAM_ERR;
                     otherCallBack(type,
                     new otherCallbackResponse
                     {
                         _requestID = (null != data) ? data.requestId : "",
                         _queueID = (null != data) ? data._queueId : "",
-                        _errCode = errCode,
+                        _errCode = NetDefine.EErrCode.XPARAM_ERR,
                         _specificCode = "",
                         _content = e1,
                         _stream = null
@@ -1426,8 +1424,7 @@ namespace TalbeVo
                     CondErrCallback("blogID length is zero.");
                     return false;
                 }
-                string path = string.Format("/statuses/show/{0}{1}", cmd._blogID, format);
-                rr.Path = path;
+                rr.Path = string.Format("/statuses/show/{0}{1}", cmd._blogID, format);
                 rr.Method = WebMethod.Get;
             }
             else if (type == NetDefine.ServiceType.DELETE_BLOG)//通过ID删除微博
@@ -1875,8 +1872,7 @@ namespace TalbeVo
                 string num = "";
                 for (int i = 0; i < cmd.idsArray.Length; i++)
                 {
-                    string absid = cmd.idsArray[i];
-                    num += absid;
+                    num += cmd.idsArray[i];
                     if (i < cmd.idsArray.Length - 1)
                     {
                         num += ",";
@@ -1907,8 +1903,7 @@ namespace TalbeVo
                 string num = "";
                 for (int i = 0; i < cmd.idsArray.Length; i++)
                 {
-                    string absid = cmd.idsArray[i];
-                    num += absid;
+                    num += cmd.idsArray[i];
                     if (i < cmd.idsArray.Length - 1)
                     {
                         num += ",";
@@ -2772,8 +2767,7 @@ namespace TalbeVo
                     CondErrCallback("param data type error.");
                     return false;
                 }
-                string path = "/direct_messages/userlist" + format;
-                rr.Path = path;
+                rr.Path = "/direct_messages/userlist" + format;
                 rr.Method = WebMethod.Get;
 
                 if (cmd._cursor.Length > 0)
@@ -2793,8 +2787,7 @@ namespace TalbeVo
                     CondErrCallback("param data type error.");
                     return false;
                 }
-                string path = "/direct_messages/with" + format;
-                rr.Path = path;
+                rr.Path = "/direct_messages/with" + format;
                 rr.Method = WebMethod.Get;
 
                 if (cmd._sinceID.Length > 0)
@@ -3201,8 +3194,7 @@ namespace TalbeVo
             {
                 if (null != e2.UnKnowException)
                 {
-                    string errCode = NetDefine.EErrCode.NET_UNUSUAL;
-                    callBack(false, errCode, "无网络.");
+                    callBack(false, NetDefine.EErrCode.NET_UNUSUAL, "无网络.");
                     return;
                 }
                 else if (null != e2.InnerException)
@@ -3260,8 +3252,6 @@ namespace TalbeVo
                     DataMgr.getInstance().SaveLoginUser(user, false);
                 }
 
-                string p1 = userName;
-                string p2 = passWord;
                 XAuthCallBack innerCallBack = delegate(bool i1, string i2, string i3)
                 {
                     if (!i1)
@@ -3285,7 +3275,7 @@ namespace TalbeVo
                     });
                     return;
                 };
-                AuthInnerLogin(p1, p2, innerCallBack);
+                AuthInnerLogin(userName, passWord, innerCallBack);
                 return;
             });
         }
