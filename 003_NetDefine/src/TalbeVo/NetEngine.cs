@@ -488,11 +488,11 @@ namespace TalbeVo
                         {
                             if (NetDefine.DataType.XML == state.dataType)
                             {
-                                XElement test = XElement.Parse(response.Content);
-                                XElement le = test.Element("error");
-                                if (null != le)
+                                XElement root = XElement.Parse(response.Content);
+                                XElement errorElement = root.Element("error");
+                                if (null != errorElement)
                                 {
-                                    string tem = le.Value;
+                                    string tem = errorElement.Value;
                                     int nPos = tem.IndexOf(":");
                                     if (-1 != nPos)
                                     {
@@ -564,8 +564,8 @@ namespace TalbeVo
                         NetDefine.ErrorRes tem = null;
                         try
                         {
-                            XElement mm = XElement.Parse(response.Content);
-                            if(null != mm.Element("error_code"))
+                            XElement root = XElement.Parse(response.Content);
+                            if(null != root.Element("error_code"))
                             {
                                 XmlSerializer serializert = new XmlSerializer(typeof(NetDefine.ErrorRes));
                                 tem = (NetDefine.ErrorRes)serializert.Deserialize(response.ContentStream);
@@ -616,10 +616,10 @@ namespace TalbeVo
                         {
                             try
                             {
-                                XElement mm = XElement.Parse(response.Content);
+                                XElement root = XElement.Parse(response.Content);
                                 if(type < NetDefine.ServiceType.InnBase)
                                 {
-                                    if(null != mm.Element("error_code"))
+                                    if(null != root.Element("error_code"))
                                     {
                                         isSucess = false;
                                         NetDefine.ErrorRes tem = null;
@@ -634,7 +634,7 @@ namespace TalbeVo
                                 }
                                 else
                                 {
-                                    if(null != mm.Element("errno"))
+                                    if(null != root.Element("errno"))
                                     {
                                         isSucess = false;
                                         NetDefine.InnErrorRes tem = null;
@@ -973,22 +973,22 @@ namespace TalbeVo
                                     }
                                     break;
                                 case NetDefine.ServiceType.GROUP_LIST:
-                                    NetDefine.GroupListRes ddate = null;
+                                    NetDefine.GroupListRes groupList = null;
                                     serializer = new XmlSerializer(typeof(NetDefine.GroupListRes));
-                                    ddate = (NetDefine.GroupListRes)serializer.Deserialize(deStream);
-                                    deResponse = ddate;
+                                    groupList = (NetDefine.GroupListRes)serializer.Deserialize(deStream);
+                                    deResponse = groupList;
                                     break;
                                 case NetDefine.ServiceType.GET_TRENDS:
-                                    NetDefine.GetTrendRes hdata = null;
+                                    NetDefine.GetTrendRes trendRes = null;
                                     serializer = new XmlSerializer(typeof(NetDefine.GetTrendRes));
-                                    hdata = (NetDefine.GetTrendRes)serializer.Deserialize(deStream);
+                                    trendRes = (NetDefine.GetTrendRes)serializer.Deserialize(deStream);
 
                                     //ifHaveMore只关于基础判断
-                                    if (null == hdata || null == hdata.trends)
+                                    if (null == trendRes || null == trendRes.trends)
                                     {
                                         ifHaveMore = false;
                                     }
-                                    else if(state.count - hdata.trends.Count() > BroadMissNums(NetDefine.ServiceType.GET_TRENDS, state))
+                                    else if(state.count - trendRes.trends.Count() > BroadMissNums(NetDefine.ServiceType.GET_TRENDS, state))
                                     {
                                         ifHaveMore = false;
                                     }
@@ -996,19 +996,19 @@ namespace TalbeVo
                                     {
                                         ifHaveMore = true;
                                     }
-                                    deResponse = hdata;
+                                    deResponse = trendRes;
                                     break;
                                 case NetDefine.ServiceType.FOLLOW_TREND:
-                                    NetDefine.TopicId htdata = null;
+                                    NetDefine.TopicId topicId = null;
                                     serializer = new XmlSerializer(typeof(NetDefine.TopicId));
-                                    htdata = (NetDefine.TopicId)serializer.Deserialize(deStream);
-                                    deResponse = htdata;
+                                    topicId = (NetDefine.TopicId)serializer.Deserialize(deStream);
+                                    deResponse = topicId;
                                     break;
                                 case NetDefine.ServiceType.DESTORY_TRENDS:
-                                    NetDefine.Result idata = null;
+                                    NetDefine.Result destroyResult = null;
                                     serializer = new XmlSerializer(typeof(NetDefine.Result));
-                                    idata = (NetDefine.Result)serializer.Deserialize(deStream);
-                                    deResponse = idata;
+                                    destroyResult = (NetDefine.Result)serializer.Deserialize(deStream);
+                                    deResponse = destroyResult;
                                     break;
                             }
                             deStream.Close();
