@@ -1072,7 +1072,7 @@ namespace TalbeVo
             StateInfo _state = null;
 
 
-            Action<string> CondErrCallback = delegate(string e1)
+            Action<string> CondErrCallback = delegate(string message)
             {
                 if (null != otherCallBack)
                 {
@@ -1083,7 +1083,7 @@ namespace TalbeVo
                         _queueID = (null != data) ? data._queueId : "",
                         _errCode = NetDefine.EErrCode.XPARAM_ERR,
                         _specificCode = "",
-                        _content = e1,
+                        _content = message,
                         _stream = null
                     });
                 }
@@ -1092,7 +1092,7 @@ namespace TalbeVo
                     NetDefine.ErrorRes deResponse = new NetDefine.ErrorRes
                     {
                         ErrCode = NetDefine.EErrCode.XPARAM_ERR,
-                        ErrInfo = e1
+                        ErrInfo = message
                     };
                     insideCallBack(type, (null != data) ? data.requestId : "", (null != data) ? data._queueId : "", false, deResponse,false, (null != data) ? data.isMore : false);
                 }
@@ -1869,16 +1869,16 @@ namespace TalbeVo
                 {
                     return false;
                 }
-                string num = "";
+                string ids = "";
                 for (int i = 0; i < cmd.idsArray.Length; i++)
                 {
-                    num += cmd.idsArray[i];
+                    ids += cmd.idsArray[i];
                     if (i < cmd.idsArray.Length - 1)
                     {
-                        num += ",";
+                        ids += ",";
                     }
                 }
-                rr.AddParameter("ids", num);
+                rr.AddParameter("ids", ids);
             }
             else if (type == NetDefine.ServiceType.BATCH_DELETE_DIRECT_MESSAGE)
             {
@@ -1900,16 +1900,16 @@ namespace TalbeVo
                     CondErrCallback("idsArray is null.");
                     return false;
                 }
-                string num = "";
+                string ids = "";
                 for (int i = 0; i < cmd.idsArray.Length; i++)
                 {
-                    num += cmd.idsArray[i];
+                    ids += cmd.idsArray[i];
                     if (i < cmd.idsArray.Length - 1)
                     {
-                        num += ",";
+                        ids += ",";
                     }
                 }
-                rr.AddParameter("ids", num);
+                rr.AddParameter("ids", ids);
             }
             else if (type == NetDefine.ServiceType.SEARCH_USER)
             {
@@ -2830,16 +2830,16 @@ namespace TalbeVo
                 }
                 rr.Path = "/queryid" + format;
                 rr.Method = WebMethod.Get;
-                string tem = "";
+                string mids = "";
                 for (int i = 0; i < cmd.mid.Length; i++)
                 {
-                    tem += cmd.mid[i];
+                    mids += cmd.mid[i];
                     if (i < cmd.mid.Length - 1)
                     {
-                        tem += ",";
+                        mids += ",";
                     }
                 }
-                rr.AddParameter("mid", tem);
+                rr.AddParameter("mid", mids);
                 rr.AddParameter("type", cmd.type.ToString());
                 rr.AddParameter("inbox", cmd.inbox.ToString());
                 if (cmd.isBase62)
@@ -3080,10 +3080,10 @@ namespace TalbeVo
                             type == NetDefine.ServiceType.SEND_DIRECT_MESSAGE ||
                             type == NetDefine.ServiceType.REPOST_MESSAGE)
                         {
-                            string gs1Name = string.Format("{0}.{1}", queueID, data.extension);
-                            string gs1Path = DataMgr.getInstance().GetQueueCmdDir(NetDefine.fileState.sending) + gs1Name;
-                            bool gs1Ret = data.Serialize(gs1Path);
-                            if (false == gs1Ret)
+                            string fileName = string.Format("{0}.{1}", queueID, data.extension);
+                            string filePath = DataMgr.getInstance().GetQueueCmdDir(NetDefine.fileState.sending) + fileName;
+                            bool saved = data.Serialize(filePath);
+                            if (false == saved)
                             {
                                 return false;
                             }
@@ -3097,9 +3097,9 @@ namespace TalbeVo
                 }
                 _state = ParaStateInfo(type, data);
                 _state.dataType = dataType;
-                rc.BeginRequest(rr, delegate(RestRequest e1, RestResponse e2, object e3)
+                rc.BeginRequest(rr, delegate(RestRequest request, RestResponse response, object userState)
                 {
-                    AsyncCallback(e1, e2, e3, type, requestId, _state, queueID);
+                    AsyncCallback(request, response, userState, type, requestId, _state, queueID);
                 });
                 return true;
             }
@@ -3135,11 +3135,11 @@ namespace TalbeVo
                 }
                 else
                 {
-                    string[] nweKey = new string[20];
+                    string[] batch = new string[20];
                     int j = 0;
                     for (int i = 0; i < all.idsArray.Length; i++)
                     {
-                        nweKey[j] = all.idsArray[i];
+                        batch[j] = all.idsArray[i];
                         if (j == 19 || i == all.idsArray.Length - 1)
                         {
                             insideCallBack = delegate(NetDefine.ServiceType e1, String e2, string e3, bool e4, object e5, bool e6, bool e7)
@@ -3147,11 +3147,11 @@ namespace TalbeVo
                                 return;
                             };
                             NetDefine.BatchCmd tem = new NetDefine.BatchCmd();
-                            Array.Resize(ref nweKey, j + 1);
-                            tem.idsArray = nweKey;
+                            Array.Resize(ref batch, j + 1);
+                            tem.idsArray = batch;
                             NetRequest(type, tem, NetDefine.DataType.XML);
                             j = 0;
-                            nweKey = new string[20];
+                            batch = new string[20];
                         }
                         else
                         {
