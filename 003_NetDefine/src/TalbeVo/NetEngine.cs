@@ -3190,19 +3190,19 @@ namespace TalbeVo
                 Method = WebMethod.Post
             };
 
-            _client.BeginRequest(_request, delegate(RestRequest e1, RestResponse e2, object e3)
+            _client.BeginRequest(_request, delegate(RestRequest e1, RestResponse response, object e3)
             {
-                if (null != e2.UnKnowException)
+                if (null != response.UnKnowException)
                 {
                     callBack(false, NetDefine.EErrCode.NET_UNUSUAL, "无网络.");
                     return;
                 }
-                else if (null != e2.InnerException)
+                else if (null != response.InnerException)
                 {
                     string errCode = NetDefine.EErrCode.NET_UNUSUAL;
-                    if (!string.IsNullOrEmpty(e2.Content))
+                    if (!string.IsNullOrEmpty(response.Content))
                     {
-                        string jsonInfo = HttpUtility.UrlDecode(e2.Content);
+                        string jsonInfo = HttpUtility.UrlDecode(response.Content);
                         errCode = GetQueryParameter(jsonInfo, "error");
                         int nPos = errCode.IndexOf(":");
                         if (-1 != nPos)
@@ -3218,26 +3218,26 @@ namespace TalbeVo
                     return;
                 }
 
-                string token = GetQueryParameter(e2.Content, "oauth_token");
-                string tokenSecret = GetQueryParameter(e2.Content, "oauth_token_secret");
-                string userID = GetQueryParameter(e2.Content, "user_id");
+                string token = GetQueryParameter(response.Content, "oauth_token");
+                string tokenSecret = GetQueryParameter(response.Content, "oauth_token_secret");
+                string userID = GetQueryParameter(response.Content, "user_id");
                 if (token.Length == 0 || tokenSecret.Length == 0)
                 {
-                    string jsonInfo = HttpUtility.UrlDecode(e2.Content);
-                    string tem1 = GetQueryParameter(jsonInfo, "error");
-                    int nPos = tem1.IndexOf(":");
+                    string jsonInfo = HttpUtility.UrlDecode(response.Content);
+                    string errCode = GetQueryParameter(jsonInfo, "error");
+                    int nPos = errCode.IndexOf(":");
                     if (nPos != -1)
                     {
-                        tem1 = tem1.Remove(nPos);
+                        errCode = errCode.Remove(nPos);
                     }
-                    string tem2 = "";
-                    tem2 = GetQueryParameter(jsonInfo, "error_CN");
-                    if (string.IsNullOrEmpty(tem1))
+                    string errMessage = "";
+                    errMessage = GetQueryParameter(jsonInfo, "error_CN");
+                    if (string.IsNullOrEmpty(errCode))
                     {
-                        tem1 = NetDefine.EErrCode.XAUTH_FAILED;
+                        errCode = NetDefine.EErrCode.XAUTH_FAILED;
                     }
-                    SinaBase.Logger.Warn(string.Format("Xauth False.errcode:{0},message:{1}", tem1, tem2));
-                    callBack(false, tem1, tem2);
+                    SinaBase.Logger.Warn(string.Format("Xauth False.errcode:{0},message:{1}", errCode, errMessage));
+                    callBack(false, errCode, errMessage);
                     return;
                 }
                 NetDefine.User user=new NetDefine.User ();
@@ -3252,21 +3252,21 @@ namespace TalbeVo
                     DataMgr.getInstance().SaveLoginUser(user, false);
                 }
 
-                XAuthCallBack innerCallBack = delegate(bool i1, string i2, string i3)
+                XAuthCallBack innerCallBack = delegate(bool loggedIn, string i2, string i3)
                 {
-                    if (!i1)
+                    if (!loggedIn)
                     {
                         SinaBase.Logger.Warn("AuthInnerLogin Failed.");
                         callBack(false, NetDefine.EErrCode.XINNER_LOGION_FAILED, "内部登录时错误");
                         return;
                     }
 
-                    AuthVerify(delegate(bool v1, string v2, string v3)
+                    AuthVerify(delegate(bool verified, string errCode, string errMessage)
                     {
-                        if (!v1)
+                        if (!verified)
                         {
                             SinaBase.Logger.Warn("AuthVerify Failed.");
-                            callBack(v1, v2, v3);
+                            callBack(verified, errCode, errMessage);
                             return;
                         }
                         SinaBase.Logger.Info("XAuth All Done.");
@@ -3343,16 +3343,16 @@ namespace TalbeVo
                 _userName = userName,
                 _passWord = password
             };
-            insideCallBack = delegate(NetDefine.ServiceType x1,String x2,string x3, bool x4, object x5, bool x6, bool x7)
+            insideCallBack = delegate(NetDefine.ServiceType x1,String x2,string x3, bool success, object response, bool x6, bool x7)
             {
-                if (x4)
+                if (success)
                 {
-                    NetDefine.ResInnerUser loginRes = x5 as NetDefine.ResInnerUser;
+                    NetDefine.ResInnerUser loginRes = response as NetDefine.ResInnerUser;
                     if (null != loginRes)
                     {
                         loginRes.LID = userName;
-                        NetDefine.InnerUser uonlyUser = loginRes.ConverToInnerUser();
-                        DataMgr.getInstance().SaveLoginUser(uonlyUser, false);
+                        NetDefine.InnerUser innerUser = loginRes.ConverToInnerUser();
+                        DataMgr.getInstance().SaveLoginUser(innerUser, false);
 
                         SinaBase.Logger.Info("Login Sucess.");
                         callBack(true, NetDefine.EErrCode.XSUCCESS, "登录成功!");
@@ -3361,7 +3361,7 @@ namespace TalbeVo
                 }
                 else
                 {
-                    NetDefine.ErrorRes errorInfo = x5 as NetDefine.ErrorRes;
+                    NetDefine.ErrorRes errorInfo = response as NetDefine.ErrorRes;
                     if (null != errorInfo)
                     {
                         callBack(false, errorInfo.ErrCode, errorInfo.ErrInfo);
@@ -3392,11 +3392,11 @@ namespace TalbeVo
                         _gender = sex
                     };
 
-                    insideCallBack = delegate(NetDefine.ServiceType x1, String x2, string x3, bool x4, object x5, bool x6, bool x7)
+                    insideCallBack = delegate(NetDefine.ServiceType x1, String x2, string x3, bool success, object response, bool x6, bool x7)
                     {
-                        if (!x4)
+                        if (!success)
                         {
-                            NetDefine.InnErrorRes errorInfo = x5 as NetDefine.InnErrorRes;
+                            NetDefine.InnErrorRes errorInfo = response as NetDefine.InnErrorRes;
                             if (null != errorInfo)
                             {
                                 callBack(false, errorInfo.ErrNo, errorInfo.ErrMsg);
@@ -3408,7 +3408,7 @@ namespace TalbeVo
                         }
 
 
-                        NetDefine.ModifyUserInfo retInfo = x5 as NetDefine.ModifyUserInfo;
+                        NetDefine.ModifyUserInfo retInfo = response as NetDefine.ModifyUserInfo;
                         if (null != retInfo)
                         {
                             if ("1" == retInfo.Result)
@@ -3435,11 +3435,11 @@ namespace TalbeVo
                     _passWord = Password
                 };
 
-                insideCallBack = delegate(NetDefine.ServiceType x1, String x2, string x3, bool x4, object x5, bool x6, bool x7)
+                insideCallBack = delegate(NetDefine.ServiceType x1, String x2, string x3, bool success, object response, bool x6, bool x7)
                     {
-                        if (x4)
+                        if (success)
                         {
-                            NetDefine.ResInnerUser loginRes = x5 as NetDefine.ResInnerUser;
+                            NetDefine.ResInnerUser loginRes = response as NetDefine.ResInnerUser;
                             if (null != loginRes)
                             {
                                 temUserid = loginRes.Uid;
