@@ -124,29 +124,29 @@ namespace NetDefine
                     {
                         Type type = this.GetType();
                         XmlSerializer xmlDser = new XmlSerializer(type);
-                        var obj = xmlDser.Deserialize(osm);
+                        var loaded = xmlDser.Deserialize(osm);
                         // Only pending posts are returned: message, picture, comment, repost and
                         // direct message. Any other request type yields null even if it was read
                         // without error.
-                        if (obj != null && obj is UploadMessage)
+                        if (loaded != null && loaded is UploadMessage)
                         {
-                            requestBase = obj as UploadMessage;
+                            requestBase = loaded as UploadMessage;
                         }
-                        else if (obj != null && obj is UploadPic)
+                        else if (loaded != null && loaded is UploadPic)
                         {
-                            requestBase = obj as UploadPic;
+                            requestBase = loaded as UploadPic;
                         }
-                        else if (obj != null && obj is Reply_Comment)
+                        else if (loaded != null && loaded is Reply_Comment)
                         {
-                            requestBase = obj as Reply_Comment;
+                            requestBase = loaded as Reply_Comment;
                         }
-                        else if (obj != null && obj is RepostMessage)
+                        else if (loaded != null && loaded is RepostMessage)
                         {
-                            requestBase = obj as RepostMessage;
+                            requestBase = loaded as RepostMessage;
                         }
-                        else if (obj != null && obj is SendDirectMessage)
+                        else if (loaded != null && loaded is SendDirectMessage)
                         {
-                            requestBase = obj as SendDirectMessage;
+                            requestBase = loaded as SendDirectMessage;
                         }
                         else 
                         {
