@@ -1,4 +1,4 @@
-// The Weibo library (003_NetDefine) as a caller uses it: sign in with XAuthLogin, then with NetRequest
+// The Weibo library (NetDefine) as a caller uses it: sign in with XAuthLogin, then with NetRequest
 // read the friends timeline, post a status and read what is newer, printing what the callbacks deliver.
 // Run against stubs/Web: dotnet run --project examples/WeiboExample -- http://127.0.0.1:8080 [user password]
 using System;

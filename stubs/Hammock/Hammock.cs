@@ -1,4 +1,4 @@
-// Stand-in for the Hammock REST library (not served): the members 003_NetDefine calls. A request is
+// Stand-in for the Hammock REST library (not served): the members NetDefine calls. A request is
 // sent by RestSharp over HttpClient (so HttpClient.DefaultProxy applies), signed with OAuth 1.0
 // HMAC-SHA1 (protected resource, xAuth client authentication, request and access token) or basic auth,
 // with form or multipart bodies; a file to upload is read from isolated storage as the request is begun.

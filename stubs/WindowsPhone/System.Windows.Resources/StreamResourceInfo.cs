@@ -1,5 +1,5 @@
 // Stand-in for the Windows Phone 7.1 SDK (Silverlight): namespace System.Windows.Resources, which
-// 003_NetDefine's NetEngine imports; a resource stream with its content type.
+// NetDefine's NetEngine imports; a resource stream with its content type.
 using System.IO;
 
 namespace System.Windows.Resources
