@@ -1,3 +1,4 @@
+using System;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -10,13 +11,7 @@ namespace TalbeVo
         /// </summary>
         public static string GetHashString(string text)
         {
-            byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(text));
-            StringBuilder sb = new StringBuilder();
-            foreach (byte b in hash)
-            {
-                sb.Append(b.ToString("x2"));
-            }
-            return sb.ToString();
+            return Convert.ToHexStringLower(MD5.HashData(Encoding.UTF8.GetBytes(text)));
         }
     }
 }
